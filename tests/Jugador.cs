@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Mono.Data.Sqlite;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Runs the program's scenes in the engine stand-in's player on a fresh data folder,
+/// with the typed commands a user would give.</summary>
+public sealed class Jugador : IDisposable
+{
+    public readonly string Carpeta = Path.Combine(Path.GetTempPath(), "tienda-tests-" + Guid.NewGuid().ToString("N"));
+    readonly StringWriter salida = new StringWriter();
+
+    public Jugador(string escena = "Introduccion", Action antes = null)
+    {
+        Directory.CreateDirectory(Carpeta);
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Carpeta);
+        Player.Reset();
+        Player.Out = salida;
+        Escenas.Program.RegistrarEscenas();
+        antes?.Invoke();
+        Player.LoadNow(escena);
+    }
+
+    /// <summary>Each command, then one frame; what the program printed meanwhile.</summary>
+    public string Ejecutar(params string[] comandos)
+    {
+        int desde = salida.GetStringBuilder().Length;
+        foreach (var comando in comandos)
+        {
+            Player.Execute(comando);
+            if (!Player.QuitRequested) Player.Frame();
+        }
+        return salida.ToString().Substring(desde);
+    }
+
+    public string Pantalla() => Ejecutar("show");
+
+    public GameObject En(string ruta) => Player.FindPath(ruta);
+
+    public string Texto(string ruta) => En(ruta).GetComponent<Text>().text;
+
+    public static string BaseDeDatos => Path.Combine(Application.persistentDataPath, "TiendaDB.db");
+
+    /// <summary>The rows of a query on the program's database, each as text.</summary>
+    public static List<string[]> Filas(string sql)
+    {
+        var filas = new List<string[]>();
+        using (var conexion = new SqliteConnection("URI=file:" + BaseDeDatos))
+        {
+            conexion.Open();
+            using (var comando = conexion.CreateCommand())
+            {
+                comando.CommandText = sql;
+                using (var lector = comando.ExecuteReader())
+                    while (lector.Read())
+                    {
+                        var fila = new string[lector.FieldCount];
+                        for (int i = 0; i < fila.Length; i++) fila[i] = Convert.ToString(lector.GetValue(i), System.Globalization.CultureInfo.InvariantCulture);
+                        filas.Add(fila);
+                    }
+            }
+        }
+        return filas;
+    }
+
+    public void Dispose()
+    {
+        Player.Reset();
+        Player.Out = Console.Out;
+        try { Directory.Delete(Carpeta, true); } catch (IOException) { }
+    }
+}
