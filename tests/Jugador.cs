@@ -46,6 +46,22 @@ public sealed class Jugador : IDisposable
 
     public static string BaseDeDatos => Path.Combine(Application.persistentDataPath, "TiendaDB.db");
 
+    /// <summary>Runs SQL on the program's database (made from the schema when missing), with
+    /// @0, @1, ... taking the values.</summary>
+    public static void Sql(string sql, params object[] valores)
+    {
+        var conexion = new GameObject("ConexionDePrueba").AddComponent<ConexionDB>();
+        conexion.AbrirDB();
+        using (var comando = conexion.dbConnection.CreateCommand())
+        {
+            comando.CommandText = sql;
+            for (int i = 0; i < valores.Length; i++) comando.Parameters.Add(new SqliteParameter("@" + i, valores[i]));
+            comando.ExecuteNonQuery();
+        }
+        conexion.CerrarDB();
+        UnityEngine.Object.Destroy(conexion.gameObject);
+    }
+
     /// <summary>The rows of a query on the program's database, each as text.</summary>
     public static List<string[]> Filas(string sql)
     {
