@@ -143,8 +143,8 @@ public class RegistroDeEmpleado : MonoBehaviour
     /// </summary>
     public void RegistrarEmpleado()
     {
-        // Stays null for roles other than "Encargad@", so the password column is written as null
-        // for them.
+        // Stays null for roles other than "Encargad@"; it is then stored as an empty string, not
+        // NULL.
         string contrasenaHasheada = null;
 
         //Opcionales:
@@ -216,7 +216,7 @@ public class RegistroDeEmpleado : MonoBehaviour
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@dni", dniEmpleadoIF.text));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@email", emailEmpleadoIF.text));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@telefono", telefonoEmpleadoIF.text));
-            DBScript.dbCommand.Parameters.Add(new SqliteParameter("@contrasena", contrasenaHasheada));
+            DBScript.dbCommand.Parameters.Add(new SqliteParameter("@contrasena", contrasenaHasheada ?? string.Empty));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@comision", double.Parse(comisionEmpleadoIF.text)));
 
             //Ejecuta la instrucción
