@@ -457,8 +457,8 @@ public class OpcionesMayorista : MonoBehaviour
     {
         CerrarPanelOpcionesMayorista();
 
-        // This upper-cased name is used both in the confirmation message and for locating the
-        // table to drop.
+        // This upper-cased name is used in the confirmation message; the table to drop is located
+        // by the name as stored.
         string nombreMayorista = prefab.transform.GetChild(0).GetComponent<Text>().text.ToUpper();
 
         string mensaje = $"¿Eliminar permanentemente al mayorista " + nombreMayorista + "?" +
@@ -467,7 +467,7 @@ public class OpcionesMayorista : MonoBehaviour
 
         Button confimarEliminacion = panelEliminarMayorista.transform.GetChild(4).GetComponent<Button>();
         confimarEliminacion.onClick.RemoveAllListeners();
-        confimarEliminacion.onClick.AddListener(() => { ConfirmarEliminacionDeMayorista(id, nombreMayorista); });
+        confimarEliminacion.onClick.AddListener(() => { ConfirmarEliminacionDeMayorista(id, prefab.transform.GetChild(0).GetComponent<Text>().text); });
 
         Button cancelarEliminacion = panelEliminarMayorista.transform.GetChild(5).GetComponent<Button>();
         cancelarEliminacion.onClick.RemoveAllListeners();
@@ -509,9 +509,8 @@ public class OpcionesMayorista : MonoBehaviour
     {
         try
         {
-            // The name arrives upper-cased from the delete panel and is lowered here. The dropped
-            // table therefore matches the stored name only if that name was entirely lower case.
-            string nombreTabla = "MAYORISTA: " + nombreMayorista.ToLower();
+            // The name arrives as stored, the same one CreacionMayorista named the table with.
+            string nombreTabla = "MAYORISTA: " + nombreMayorista;
             DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
             // IF EXISTS makes dropping a table that does not exist do nothing instead of raising
             // an error.
