@@ -250,4 +250,20 @@ public class FichajeTests
             Ve("Scene 'Inicio' couldn't be loaded", j.Ejecutar("click Venta/OpcionesBtn", "click PanelOpcionesGenerales/InicioBtn"));
         }
     }
+
+    [Fact]
+    public void LosDescuentosSeCombinanYElGlobalSeReparteDeNuevoAlFichar()
+    {
+        using (var j = Venta())
+        {
+            j.Ejecutar("type Venta/CodigoIF 111", "click Venta/DescuentoGlobalBtn", "type PanelDescuentoGlobal/DescuentoNumeroIF 20", "click PanelDescuentoGlobal/AplicarBtn");
+            Assert.Equal("111 Yerba 150.00 1 150.00 0.00 20.00 130.00", Fila(j, 0));
+
+            j.Ejecutar("type Venta/CodigoIF 222", "click Venta/Articulos/1/OpcionesBtn", "click PanelOpcionesArtFichado/DescuentoBtn",
+                "type PanelDescuentoIndividual/DescuentoNumeroIF 0.5", "click PanelDescuentoIndividual/AplicarBtn");
+            Assert.Equal("111 Yerba 150.00 1 150.00 0.00 10.00 140.00", Fila(j, 0));
+            Assert.Equal("222 Azúcar 50.50 1 50.50 0.50 10.00 40.00", Fila(j, 1));
+            Assert.Equal("2 200.50 0.50 20.00 180.00", Totales(j));
+        }
+    }
 }
