@@ -19,6 +19,8 @@ public class DescuentoUnitario : MonoBehaviour
 
     public void MostrarPanelDescuentoIndividual(GameObject articuloFichado)
     {
+        descuentoNumeroIF.onValueChanged.RemoveAllListeners();
+        descuentoPorcentualIF.onValueChanged.RemoveAllListeners();
         descuentoNumeroIF.text = "0.00";
         descuentoPorcentualIF.text = "0.00";
 
@@ -31,10 +33,11 @@ public class DescuentoUnitario : MonoBehaviour
 
         panelDescuentoIndividual.SetActive(true);
 
-        // Adds listeners on each opening without removing old ones, so earlier rows' lambdas still
-        // run and can rebind Apply to another row.
+        // The listeners of a row opened earlier were removed above, so the results and Apply act
+        // on this row only, from the zeros shown.
         descuentoNumeroIF.onValueChanged.AddListener((string arg0) => { CalcularDescuentoIndividual(articuloFichado); });
         descuentoPorcentualIF.onValueChanged.AddListener((string arg0) => { CalcularDescuentoIndividual(articuloFichado); });
+        CalcularDescuentoIndividual(articuloFichado);
     }
 
 

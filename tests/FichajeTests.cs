@@ -266,4 +266,20 @@ public class FichajeTests
             Assert.Equal("2 200.50 0.50 20.00 180.00", Totales(j));
         }
     }
+
+    [Fact]
+    public void ElDescuentoDeOtraFilaNoTocaLaFilaAbiertaAntes()
+    {
+        using (var j = Venta())
+        {
+            j.Ejecutar("type Venta/CodigoIF 111", "type Venta/CodigoIF 222", "click Venta/Articulos/0/OpcionesBtn", "click PanelOpcionesArtFichado/DescuentoBtn",
+                "type PanelDescuentoIndividual/DescuentoNumeroIF 10", "click PanelDescuentoIndividual/AplicarBtn",
+                "click Venta/Articulos/1/OpcionesBtn", "click PanelOpcionesArtFichado/DescuentoBtn");
+            Assert.Equal("$50.50 50.50 50.50", j.Texto("PanelDescuentoIndividual/SubtotalActual") + " " + j.Texto("PanelDescuentoIndividual/DescuentoPesoTxt") + " " + j.Texto("PanelDescuentoIndividual/DescuentoPorcentualTxt"));
+
+            j.Ejecutar("click PanelDescuentoIndividual/AplicarBtn");
+            Assert.Equal("111 Yerba 150.00 1 150.00 10.00 0.00 140.00", Fila(j, 0));
+            Assert.Equal("2 200.50 10.00 0.00 190.50", Totales(j));
+        }
+    }
 }
