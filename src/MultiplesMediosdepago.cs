@@ -338,9 +338,9 @@ public class MultiplesMediosdepago : MonoBehaviour
 
         if (!string.IsNullOrEmpty(totalVenta))
         {
-            // This is an exact double equality. For example, 33.3 + 66.7 only matches a total of
-            // 100 if the sum rounds to exactly 100.0.
-            if (montoChequeadoPorUsuario == double.Parse(totalVenta))
+            // The sum is taken to cents first: 60.1 + 40.2 is 100.30000000000001 as a double, and
+            // must match a total of 100.30.
+            if (Math.Round(montoChequeadoPorUsuario, 2) == double.Parse(totalVenta))
             {
                 totalCompleto = true;
             }

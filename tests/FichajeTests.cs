@@ -282,4 +282,21 @@ public class FichajeTests
             Assert.Equal("2 200.50 10.00 0.00 190.50", Totales(j));
         }
     }
+
+    [Fact]
+    public void LosMontosSeComparanAlCentavoYUnMedioSoloDejaElPagoMultiple()
+    {
+        using (var j = Venta())
+        {
+            j.Ejecutar("type Venta/CodigoIF 333", "choose Venta/MedioDePagoDropdown 2",
+                "choose PanelMultiplesPagos/PrimerMdpagoDropdown 1", "type PanelMultiplesPagos/PrimerMontoIF 60.10", "type PanelMultiplesPagos/PrimerCuotaIF 1",
+                "choose PanelMultiplesPagos/SegundoMdpagoDropdown 2", "type PanelMultiplesPagos/SegundoMontoIF 40.20", "type PanelMultiplesPagos/SegundaCuotaIF 1");
+            Ve("AceptarBtn: Button (clickable)", j.Pantalla());
+            Ve("AceptarBtn: Button (not clickable)", j.Ejecutar("choose PanelMultiplesPagos/TercerMdpagoDropdown 1", "show"));
+            Ve("AceptarBtn: Button (clickable)", j.Ejecutar("choose PanelMultiplesPagos/TercerMdpagoDropdown 0", "show"));
+
+            j.Ejecutar("click PanelMultiplesPagos/AceptarBtn", "choose Venta/MedioDePagoDropdown 0", "click Venta/CerrarVentaBtn", "click PanelConfirmacionCierreVenta/ConfirmarBtn");
+            Assert.Equal("Efectivo (1)", Jugador.Filas("SELECT \"medio de pago\" FROM VentasDelDia")[0][0]);
+        }
+    }
 }
