@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -90,7 +91,21 @@ namespace UnityEngine.Networking
 
         public void SetRequestHeader(string name, string value) { headers[name] = value; }
 
-        public UnityWebRequestAsyncOperation SendWebRequest() => new UnityWebRequestAsyncOperation { task = Task.Run(Send) };
+        static int pending;
+
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            Interlocked.Increment(ref pending);
+            return new UnityWebRequestAsyncOperation { task = Task.Run(Send).ContinueWith(t => Interlocked.Decrement(ref pending)) };
+        }
+
+        /// <summary>Waits, at most that long, for the requests still under way: Mono can abort
+        /// when the program ends in the middle of one.</summary>
+        internal static void WaitForPending(int milliseconds)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (Volatile.Read(ref pending) > 0 && DateTime.Now < end) Thread.Sleep(10);
+        }
 
         /// <summary>Where UNITY_WEB_SERVER is set, an http(s) address goes to that origin.</summary>
         internal static string Target(string address)

@@ -38,9 +38,11 @@ namespace UnityEngine
         /// <summary>The next line of input, or null at its end (used by the dialog stand-in).</summary>
         public static string ReadLine() => In.ReadLine();
 
-        /// <summary>Forgets every scene, object and key; for a new start in the same process.</summary>
+        /// <summary>Forgets every scene, object and key, once the web requests under way have
+        /// ended; for a new start in the same process.</summary>
         public static void Reset()
         {
+            Networking.UnityWebRequest.WaitForPending(5000);
             scenes.Clear();
             roots = new List<GameObject>();
             pendingDestroy.Clear();
@@ -62,6 +64,7 @@ namespace UnityEngine
                 Execute(line);
                 if (!quitRequested) Frame();
             }
+            Networking.UnityWebRequest.WaitForPending(5000);
         }
 
         internal static void AddRoot(GameObject go) { if (!go.isPrefab && !roots.Contains(go)) roots.Add(go); }
@@ -88,6 +91,8 @@ namespace UnityEngine
             try { build(); }
             finally { building = false; }
             foreach (var root in roots.ToList()) AwakeTree(root);
+            // The scene's first frame begins: as in Unity, Start runs before any input reaches it.
+            StartDue(roots.ToList().SelectMany(Behaviours).ToList());
         }
 
         /// <summary>Awake for every script of an active object that has not had it yet.</summary>
@@ -123,12 +128,17 @@ namespace UnityEngine
                 foreach (var mb in Behaviours(child.gameObject)) yield return mb;
         }
 
+        static void StartDue(List<MonoBehaviour> live)
+        {
+            foreach (var mb in live)
+                if (!mb.started && mb.awoken && mb.gameObject.activeInHierarchy) { mb.started = true; Call(mb, "Start"); }
+        }
+
         /// <summary>One frame: Start where due, Update, coroutines, then destroys and a scene load.</summary>
         public static void Frame()
         {
             var live = roots.ToList().SelectMany(Behaviours).ToList();
-            foreach (var mb in live)
-                if (!mb.started && mb.awoken && mb.gameObject.activeInHierarchy) { mb.started = true; Call(mb, "Start"); }
+            StartDue(live);
             foreach (var mb in live)
                 if (mb.started && mb.gameObject.activeInHierarchy && !mb.destroyed) Call(mb, "Update");
             foreach (var c in coroutines.ToList()) c.Step();
