@@ -174,6 +174,7 @@ public class ActivacionLicencia : MonoBehaviour
         request.SetRequestHeader("Content-Type", "application/json");
 
         yield return request.SendWebRequest();
+        debuggerTxt.gameObject.SetActive(true);
 
         if (request.result == UnityWebRequest.Result.Success)
         {
