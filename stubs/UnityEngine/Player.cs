@@ -88,6 +88,7 @@ namespace UnityEngine
             try { build(); }
             finally { building = false; }
             foreach (var root in roots.ToList()) AwakeTree(root);
+            Frame(); // as in Unity, Start and Update run once before the scene shows or takes input
         }
 
         /// <summary>Awake for every script of an active object that has not had it yet.</summary>
