@@ -119,6 +119,7 @@ public class EstadisticasCaja : MonoBehaviour
     {
         try
         {
+            mediosDePago.Clear();
             DBScript.dbCommand=DBScript.dbConnection.CreateCommand();
             string sqlQuery=string.Format("SELECT [medio de pago], [total] FROM {0}",nombreTabla);
             DBScript.dbCommand.CommandText=sqlQuery;
