@@ -88,6 +88,9 @@ namespace UnityEngine
             try { build(); }
             finally { building = false; }
             foreach (var root in roots.ToList()) AwakeTree(root);
+            // As in Unity, the loaded scene's scripts have had Start before any input reaches them.
+            foreach (var mb in roots.ToList().SelectMany(Behaviours).ToList())
+                if (!mb.started && mb.awoken && mb.gameObject.activeInHierarchy) { mb.started = true; Call(mb, "Start"); }
         }
 
         /// <summary>Awake for every script of an active object that has not had it yet.</summary>
