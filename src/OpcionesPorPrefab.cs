@@ -262,6 +262,7 @@ public class OpcionesPorPrefab : MonoBehaviour
             string sesionIniciada = PlayerPrefs.GetString("sesionIniciada-nombre");
             string persona = string.IsNullOrEmpty(sesionIniciada) ? "Anónimo" : sesionIniciada;
 
+            DBScript.AbrirDB();
             DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
             string sqlQuery = "DELETE FROM MediosDePago WHERE id = @id";
             DBScript.dbCommand.CommandText = sqlQuery;
