@@ -3,9 +3,9 @@
 // order.
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using static Escenas.Construir;
+using static Escenas.Listados;
 
 namespace Escenas
 {
@@ -32,33 +32,11 @@ namespace Escenas
             var opciones = scripts.AddComponent<OpcionesPorPrefab>();
             var mostrar = scripts.AddComponent<MostrarMedios>();
 
-            var canvas = Con<Canvas>("Canvas", null);
+            var canvas = Lienzo("Medios de pago", generales.MostrarOpcionesGenerales);
             var c = canvas.gameObject;
-            Texto("Titulo", c, "Medios de pago");
-            BotonConTexto("OpcionesBtn", c, "Opciones", generales.MostrarOpcionesGenerales);
-            var lista = Objeto("Lista", c);
-            var encabezado = Objeto("Encabezado", lista);
-            var fila = Prefab("FilaMedio");
-            for (int i = 0; i < Columnas.GetLength(0); i++)
-            {
-                Texto(Columnas[i, 0], encabezado, Columnas[i, 1]);
-                Texto(Columnas[i, 0], fila);
-            }
-            BotonConTexto("OpcionesBtn", fila, "Opciones");
-            var contenido = Objeto("Contenido", lista);
-
-            var panelGenerales = Panel("PanelOpcionesGenerales", c, "Opciones");
-            Imagen("Separador", panelGenerales);
-            BotonConTexto("CerrarBtn", panelGenerales, "Cerrar", generales.CerrarPanelOpcionesGenerales);
-            BotonConTexto("CrearBtn", panelGenerales, "Crear medio de pago");
-            BotonConTexto("RegistrosBtn", panelGenerales, "Ver registros");
-            BotonConTexto("InicioBtn", panelGenerales, "Volver al inicio");
-
-            var panelOpciones = Panel("PanelOpcionesMdpago", c, "Opciones del medio de pago");
-            Imagen("Separador", panelOpciones);
-            BotonConTexto("CerrarBtn", panelOpciones, "Cerrar");
-            BotonConTexto("EditarBtn", panelOpciones, "Editar");
-            BotonConTexto("EliminarBtn", panelOpciones, "Eliminar");
+            var lista = Lista(c, "FilaMedio", Columnas, out var contenido, out var fila);
+            var panelGenerales = OpcionesGenerales(c, "Crear medio de pago", generales.CerrarPanelOpcionesGenerales);
+            var panelOpciones = OpcionesDeFila(c, "PanelOpcionesMdpago", "Opciones del medio de pago");
 
             // Both forms: five groups, each with its control as first child (the edit panel reads
             // them by index: name, cuotas, estado, details, date).
@@ -84,35 +62,11 @@ namespace Escenas
                 CampoEnGrupo(camposEditar, "Fecha", "Fecha de creación") };
             var confirmarBtn = BotonConTexto("ConfirmarBtn", panelEditar, "Confirmar");
 
-            var panelEliminar = Panel("PanelEliminarMedioDePago", c, "Eliminar medio de pago");
-            Texto("Mensaje", panelEliminar);
-            Imagen("Separador", panelEliminar);
-            BotonConTexto("EliminarBtn", panelEliminar, "Eliminar");
-            BotonConTexto("CancelarBtn", panelEliminar, "Cancelar");
-
-            var panelRegistros = Panel("PanelRegistros", c, "Registros de medios de pago");
-            BotonConTexto("CerrarBtn", panelRegistros, "Cerrar", lectura.CerrarRegistros);
-            var registrosContenido = Objeto("Contenido", panelRegistros);
-            var registro = Prefab("Registro");
-            Texto("Cuando", registro);
-            Texto("Descripcion", registro);
-
-            var panelError = Prefab("PanelError");
-            Imagen("Fondo", panelError);
-            Texto("Titulo", panelError);
-            BotonConTexto("CerrarBtn", panelError, "Cerrar");
-            Texto("Mensaje", panelError);
+            var panelEliminar = PanelEliminar(c, "PanelEliminarMedioDePago", "Eliminar medio de pago");
+            PanelRegistros(lectura, db, c, "Registros de medios de pago", lista, panelGenerales);
+            PanelError(error, canvas);
 
             registros.DBScript = db;
-            error.prefabPanelError = panelError;
-            error.canvas = canvas;
-
-            lectura.DBScript = db;
-            lectura.registroEscenaContainer = panelRegistros;
-            lectura.registrosContainer = registrosContenido;
-            lectura.prefabRegistro = registro;
-            lectura.objetosAOcultar = new[] { lista, panelGenerales };
-            lectura.objetosAMostrar = new[] { lista };
 
             generales.DBScript = db;
             generales.CambiarEscenaScript = escena;
@@ -151,36 +105,12 @@ namespace Escenas
             mostrar.prefabMdpago = fila;
         }
 
-        static InputField CampoEnGrupo(GameObject campos, string nombre, string etiqueta, UnityAction validar = null)
-        {
-            var grupo = Objeto(nombre, campos);
-            var campo = Campo(nombre + "IF", grupo);
-            if (validar != null) campo.onValueChanged.AddPersistentListener(validar);
-            Texto("Etiqueta", grupo, etiqueta);
-            return campo;
-        }
-
         static Dropdown DesplegableEnGrupo(GameObject campos, string nombre, string etiqueta, string[] opciones)
         {
             var grupo = Objeto(nombre, campos);
             var desplegable = Desplegable(nombre + "Dropdown", grupo, opciones);
             Texto("Etiqueta", grupo, etiqueta);
             return desplegable;
-        }
-
-        static GameObject Panel(string nombre, GameObject padre, string titulo)
-        {
-            var panel = Objeto(nombre, padre, false);
-            Imagen("Fondo", panel);
-            Texto("Titulo", panel, titulo);
-            return panel;
-        }
-
-        static Button BotonConTexto(string nombre, GameObject padre, string etiqueta, UnityAction alClic = null)
-        {
-            var boton = Boton(nombre, padre, alClic);
-            Texto("Etiqueta", boton.gameObject, etiqueta);
-            return boton;
         }
     }
 }

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using static Escenas.Construir;
+using static Escenas.Listados;
 
 namespace Escenas
 {
@@ -36,33 +37,11 @@ namespace Escenas
             var opciones = scripts.AddComponent<OpcionesPorMercaderia>();
             var mostrar = scripts.AddComponent<MostrarMercaderia>();
 
-            var canvas = Con<Canvas>("Canvas", null);
+            var canvas = Lienzo("Mercadería", generales.MostrarOpcionesGenerales);
             var c = canvas.gameObject;
-            Texto("Titulo", c, "Mercadería");
-            BotonConTexto("OpcionesBtn", c, "Opciones", generales.MostrarOpcionesGenerales);
-            var lista = Objeto("Lista", c);
-            var encabezado = Objeto("Encabezado", lista);
-            var fila = Prefab("FilaMercaderia");
-            for (int i = 0; i < Columnas.GetLength(0); i++)
-            {
-                Texto(Columnas[i, 0], encabezado, Columnas[i, 1]);
-                Texto(Columnas[i, 0], fila);
-            }
-            BotonConTexto("OpcionesBtn", fila, "Opciones");
-            var contenido = Objeto("Contenido", lista);
-
-            var panelGenerales = Panel("PanelOpcionesGenerales", c, "Opciones");
-            Imagen("Separador", panelGenerales);
-            BotonConTexto("CerrarBtn", panelGenerales, "Cerrar", generales.CerrarPanelOpcionesGenerales);
-            BotonConTexto("CrearBtn", panelGenerales, "Crear mercadería");
-            BotonConTexto("RegistrosBtn", panelGenerales, "Ver registros");
-            BotonConTexto("InicioBtn", panelGenerales, "Volver al inicio");
-
-            var panelOpciones = Panel("PanelOpcionesMercaderia", c, "Opciones de la mercadería");
-            Imagen("Separador", panelOpciones);
-            BotonConTexto("CerrarBtn", panelOpciones, "Cerrar");
-            BotonConTexto("EditarBtn", panelOpciones, "Editar");
-            BotonConTexto("EliminarBtn", panelOpciones, "Eliminar");
+            var lista = Lista(c, "FilaMercaderia", Columnas, out var contenido, out var fila);
+            var panelGenerales = OpcionesGenerales(c, "Crear mercadería", generales.CerrarPanelOpcionesGenerales);
+            var panelOpciones = OpcionesDeFila(c, "PanelOpcionesMercaderia", "Opciones de la mercadería");
 
             var panelCrear = Panel("PanelCrearMercaderia", c, "Nueva mercadería");
             BotonConTexto("CerrarBtn", panelCrear, "Cerrar", creacion.CerrarPanelCrearMercaderia);
@@ -76,36 +55,12 @@ namespace Escenas
             var editar = Formulario(Objeto("Campos", panelEditar), null);
             var confirmarBtn = BotonConTexto("ConfirmarBtn", panelEditar, "Confirmar");
 
-            var panelEliminar = Panel("PanelEliminarMercaderia", c, "Eliminar mercadería");
-            Texto("Mensaje", panelEliminar);
-            Imagen("Separador", panelEliminar);
-            BotonConTexto("EliminarBtn", panelEliminar, "Eliminar");
-            BotonConTexto("CancelarBtn", panelEliminar, "Cancelar");
-
-            var panelRegistros = Panel("PanelRegistros", c, "Registros de mercadería");
-            BotonConTexto("CerrarBtn", panelRegistros, "Cerrar", lectura.CerrarRegistros);
-            var registrosContenido = Objeto("Contenido", panelRegistros);
-            var registro = Prefab("Registro");
-            Texto("Cuando", registro);
-            Texto("Descripcion", registro);
-
-            var panelError = Prefab("PanelError");
-            Imagen("Fondo", panelError);
-            Texto("Titulo", panelError);
-            BotonConTexto("CerrarBtn", panelError, "Cerrar");
-            Texto("Mensaje", panelError);
+            var panelEliminar = PanelEliminar(c, "PanelEliminarMercaderia", "Eliminar mercadería");
+            PanelRegistros(lectura, db, c, "Registros de mercadería", lista, panelGenerales);
+            PanelError(error, canvas);
 
             registros.DBScript = db;
             dolar.DBScript = db;
-            error.prefabPanelError = panelError;
-            error.canvas = canvas;
-
-            lectura.DBScript = db;
-            lectura.registroEscenaContainer = panelRegistros;
-            lectura.registrosContainer = registrosContenido;
-            lectura.prefabRegistro = registro;
-            lectura.objetosAOcultar = new[] { lista, panelGenerales };
-            lectura.objetosAMostrar = new[] { lista };
 
             generales.DBScript = db;
             generales.CambiarEscenaScript = escena;
@@ -148,33 +103,11 @@ namespace Escenas
             mostrar.prefabMercaderia = fila;
         }
 
-        /// <summary>One group per field, each with its InputField as first child and its label.</summary>
         static InputField[] Formulario(GameObject campos, UnityAction validar)
         {
             var fields = new InputField[Campos.GetLength(0)];
-            for (int i = 0; i < fields.Length; i++)
-            {
-                var grupo = Objeto(Campos[i, 0], campos);
-                fields[i] = Campo(Campos[i, 0] + "IF", grupo);
-                if (validar != null) fields[i].onValueChanged.AddPersistentListener(validar);
-                Texto("Etiqueta", grupo, Campos[i, 1]);
-            }
+            for (int i = 0; i < fields.Length; i++) fields[i] = CampoEnGrupo(campos, Campos[i, 0], Campos[i, 1], validar);
             return fields;
-        }
-
-        static GameObject Panel(string nombre, GameObject padre, string titulo)
-        {
-            var panel = Objeto(nombre, padre, false);
-            Imagen("Fondo", panel);
-            Texto("Titulo", panel, titulo);
-            return panel;
-        }
-
-        static Button BotonConTexto(string nombre, GameObject padre, string etiqueta, UnityAction alClic = null)
-        {
-            var boton = Boton(nombre, padre, alClic);
-            Texto("Etiqueta", boton.gameObject, etiqueta);
-            return boton;
         }
     }
 }
