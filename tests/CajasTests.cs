@@ -5,7 +5,6 @@ using Xunit;
 public class CajasTests
 {
     const string Archivada = "CAJA_CERRADA: 11/03/2026 - 11/03/2026 - 08:00:00 PM";
-    const string Inicio = "Scene 'Inicio' couldn't be loaded";
 
     /// <summary>One sold line as CierreDeVenta writes it: the row's texts as parameters.</summary>
     internal static void Venta(string codigo, string producto, double precio, int cantidad, double descuento, string vendedor, string mdpago, string fecha, string observaciones = "")
@@ -145,8 +144,8 @@ public class CajasTests
             Assert.False(j.En("PanelAdvertenciaCierreCaja").activeSelf);
             Assert.True(j.En("PanelNavegacion").activeSelf);
 
-            var salida = j.Ejecutar("click PanelNavegacion/BotonCerrarCaja", "click PanelAdvertenciaCierreCaja/BotonConfirmar");
-            Contiene(Inicio, salida);
+            j.Ejecutar("click PanelNavegacion/BotonCerrarCaja", "click PanelAdvertenciaCierreCaja/BotonConfirmar");
+            Assert.Equal("Inicio", Jugador.Escena);
             var tablas = Jugador.Filas("SELECT name FROM sqlite_master WHERE name LIKE 'CAJA_CERRADA%'");
             Assert.Single(tablas);
             Assert.True(System.Text.RegularExpressions.Regex.IsMatch(tablas[0][0], @"^CAJA_CERRADA: 12/03/2026 - \d\d/\d\d/\d{4} - \d\d:\d\d:\d\d [AP]M$"), tablas[0][0]);
@@ -201,7 +200,8 @@ public class CajasTests
             Assert.True(j.En("PanelCajas").activeSelf);
             Assert.Equal(0, j.En("PanelRegistros/Registros").transform.childCount);
 
-            Contiene(Inicio, j.Ejecutar("click BotonOpciones", "click PanelNavegacion/BotonInicio"));
+            j.Ejecutar("click BotonOpciones", "click PanelNavegacion/BotonInicio");
+            Assert.Equal("Inicio", Jugador.Escena);
         }
     }
 

@@ -190,7 +190,8 @@ public class EmpleadosTests
             Assert.True(Activo(j, "Canvas/Principal"));
             Assert.False(Activo(j, "Canvas/Registros"));
 
-            Assert.Contains("Scene 'Inicio' couldn't be loaded", j.Ejecutar("click Canvas/Principal/BotonOpciones", "click Canvas/PanelOpcionesGenerales/BotonVolver"), StringComparison.Ordinal);
+            j.Ejecutar("click Canvas/Principal/BotonOpciones", "click Canvas/PanelOpcionesGenerales/BotonVolver");
+            Assert.Equal("Inicio", Jugador.Escena);
         }
     }
 }

@@ -247,7 +247,8 @@ public class FichajeTests
             Assert.Equal(0, j.En("RegistrosCaja/Registros").transform.childCount);
             Assert.Equal(1, j.En("Venta/Articulos").transform.childCount);
 
-            Ve("Scene 'Inicio' couldn't be loaded", j.Ejecutar("click Venta/OpcionesBtn", "click PanelOpcionesGenerales/InicioBtn"));
+            j.Ejecutar("click Venta/OpcionesBtn", "click PanelOpcionesGenerales/InicioBtn");
+            Assert.Equal("Inicio", Jugador.Escena);
         }
     }
 

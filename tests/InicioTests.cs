@@ -144,7 +144,7 @@ public class InicioTests : IDisposable
             Assert.Equal("No se encontró una cuenta con esos datos.", j.Texto("PanelIniciarSesion/ErrorMsg"));
             Assert.False(Activo(j, "PanelFrontal"));
             string salida = j.Ejecutar("type PanelIniciarSesion/ContrasenaIF clave123", "click PanelIniciarSesion/IniciarSesionBtn");
-            Ve("Scene 'Registros' couldn't be loaded", salida);
+            Assert.Equal("Registros", Jugador.Escena);
             Assert.Equal("Ana Paz", PlayerPrefs.GetString("sesionIniciada-nombre"));
         }
     }
@@ -170,7 +170,11 @@ public class InicioTests : IDisposable
             Assert.Equal("", clave.text);
             Assert.Equal(InputField.ContentType.Password, clave.contentType);
             foreach (var b in new[] { "Mercaderia", "Cajas" })
-                Ve($"Scene '{b}' couldn't be loaded", j.Ejecutar("click PanelFrontal/" + b));
+            {
+                Player.LoadNow("Inicio");
+                j.Ejecutar("click PanelFrontal/" + b);
+                Assert.Equal(b, Jugador.Escena);
+            }
         }
     }
 
@@ -181,7 +185,8 @@ public class InicioTests : IDisposable
         {
             Assert.True(Clic(j, "PanelFrontal/NuevaCaja"));
             Assert.False(Clic(j, "PanelFrontal/Fichaje"));
-            Ve("Scene 'Fichaje' couldn't be loaded", j.Ejecutar("click PanelFrontal/NuevaCaja"));
+            j.Ejecutar("click PanelFrontal/NuevaCaja");
+            Assert.Equal("Fichaje", Jugador.Escena);
             string nombre = "CAJA_ABIERTA: " + DateTime.Now.ToString("dd/MM/yyyy");
             Assert.Equal(nombre, PlayerPrefs.GetString("nombreCajaActual"));
             var fila = Assert.Single(Jugador.Filas("SELECT accion, objetivo, donde FROM Registros"));
@@ -189,7 +194,8 @@ public class InicioTests : IDisposable
             Player.LoadNow("Inicio");
             Ve($"PanelFrontal/NombreCajaActual: Text \"NOMBRE CAJA ACTUAL: '{nombre}'\"", j.Pantalla());
             Assert.False(Clic(j, "PanelFrontal/NuevaCaja"));
-            Ve("Scene 'Fichaje' couldn't be loaded", j.Ejecutar("click PanelFrontal/Fichaje"));
+            j.Ejecutar("click PanelFrontal/Fichaje");
+            Assert.Equal("Fichaje", Jugador.Escena);
         }
     }
 
@@ -253,7 +259,8 @@ public class InicioTests : IDisposable
             Assert.Equal("100", PlayerPrefs.GetString("VALOR_DOLAR"));
             Assert.Equal(0, PlayerPrefs.GetInt("MODO_DOLARIZACION_ESTADO"));
             Assert.Equal("", PlayerPrefs.GetString("sesionIniciada-nombre"));
-            Ve("Scene 'Empleados' couldn't be loaded", j.Ejecutar("click PanelFrontal/Empleados"));
+            j.Ejecutar("click PanelFrontal/Empleados");
+            Assert.Equal("Empleados", Jugador.Escena);
             Assert.False(Activo(j, "PanelIniciarSesion"));
         }
     }

@@ -18,6 +18,8 @@ public sealed class Jugador : IDisposable
     public Jugador(string escena = "Introduccion", Action antes = null)
     {
         Directory.CreateDirectory(Carpeta);
+        // Web requests go to a closed port of this machine unless a test starts the servers.
+        if (Environment.GetEnvironmentVariable("UNITY_WEB_SERVER") == null) Environment.SetEnvironmentVariable("UNITY_WEB_SERVER", "http://127.0.0.1:9");
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Carpeta);
         Player.Reset();
         Player.Out = salida;
@@ -39,6 +41,8 @@ public sealed class Jugador : IDisposable
     }
 
     public string Pantalla() => Ejecutar("show");
+
+    public static string Escena => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
     public GameObject En(string ruta) => Player.FindPath(ruta);
 

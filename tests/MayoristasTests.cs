@@ -204,7 +204,8 @@ public class MayoristasTests
             j.Ejecutar("click Canvas/Registros/BotonVolver");
             Assert.True(Activo(j, "Canvas/Principal"));
 
-            Assert.Contains("Scene 'Inicio' couldn't be loaded", j.Ejecutar("click Canvas/Principal/BotonOpciones", "click Canvas/PanelOpcionesGenerales/BotonVolver"), StringComparison.Ordinal);
+            j.Ejecutar("click Canvas/Principal/BotonOpciones", "click Canvas/PanelOpcionesGenerales/BotonVolver");
+            Assert.Equal("Inicio", Jugador.Escena);
         }
     }
 }

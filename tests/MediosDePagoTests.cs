@@ -113,7 +113,8 @@ public class MediosDePagoTests
 
             j.Ejecutar("click Canvas/PanelRegistros/CerrarBtn");
             Assert.Contains("Canvas/Lista/Contenido/FilaMedio(Clone)/Medio: Text \"Efectivo\"", j.Pantalla(), Ordinal);
-            Assert.Contains("Scene 'Inicio' couldn't be loaded", j.Ejecutar("click Canvas/OpcionesBtn", "click Canvas/PanelOpcionesGenerales/InicioBtn"), Ordinal);
+            j.Ejecutar("click Canvas/OpcionesBtn", "click Canvas/PanelOpcionesGenerales/InicioBtn");
+            Assert.Equal("Inicio", Jugador.Escena);
         }
     }
 

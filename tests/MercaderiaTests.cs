@@ -116,7 +116,8 @@ public class MercaderiaTests
             Assert.Contains("Canvas/Lista/Contenido/FilaMercaderia(Clone)/Producto: Text \"Yerba\"", j.Pantalla(), Ordinal);
             Assert.Equal(0, j.En("Canvas/PanelRegistros/Contenido").transform.childCount);
 
-            Assert.Contains("Scene 'Inicio' couldn't be loaded", j.Ejecutar("click Canvas/OpcionesBtn", "click Canvas/PanelOpcionesGenerales/InicioBtn"), Ordinal);
+            j.Ejecutar("click Canvas/OpcionesBtn", "click Canvas/PanelOpcionesGenerales/InicioBtn");
+            Assert.Equal("Inicio", Jugador.Escena);
         }
     }
 

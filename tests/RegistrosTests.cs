@@ -68,7 +68,8 @@ public class RegistrosTests
             Assert.False(j.En("PanelAdvertenciaEliminarRegistros").activeSelf);
             Assert.EndsWith(" | Ana Ruiz eliminó todos los registros del sistema.  | ", Lista(j).Single());
 
-            CajasTests.Contiene("Scene 'Inicio' couldn't be loaded", j.Ejecutar("click BotonOpciones", "click PanelOpciones/BotonInicio"));
+            j.Ejecutar("click BotonOpciones", "click PanelOpciones/BotonInicio");
+            Assert.Equal("Inicio", Jugador.Escena);
         }
     }
 
