@@ -127,17 +127,12 @@ namespace UnityEngine
                 foreach (var mb in Behaviours(child.gameObject)) yield return mb;
         }
 
-        static void StartDue(List<MonoBehaviour> live)
-        {
-            foreach (var mb in live)
-                if (!mb.started && mb.awoken && mb.gameObject.activeInHierarchy) { mb.started = true; Call(mb, "Start"); }
-        }
-
         /// <summary>One frame: Start where due, Update, coroutines, then destroys and a scene load.</summary>
         public static void Frame()
         {
             var live = roots.ToList().SelectMany(Behaviours).ToList();
-            StartDue(live);
+            foreach (var mb in live)
+                if (!mb.started && mb.awoken && mb.gameObject.activeInHierarchy) { mb.started = true; Call(mb, "Start"); }
             foreach (var mb in live)
                 if (mb.started && mb.gameObject.activeInHierarchy && !mb.destroyed) Call(mb, "Update");
             foreach (var c in coroutines.ToList()) c.Step();
