@@ -94,8 +94,8 @@ public class CreacionMercaderia : MonoBehaviour
             DBScript.AbrirDB();
 
             DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
-            // A name match or a code match, either ignoring case, counts as a duplicate.
-            string checkSql = "SELECT COUNT(*) FROM Mercaderia WHERE (LOWER(producto) = LOWER(@producto) OR LOWER(codigo) = LOWER(@codigo))";
+            // Either a name match that ignores case or a code match counts as a duplicate.
+            string checkSql = "SELECT COUNT(*) FROM Mercaderia WHERE (LOWER(producto) = LOWER(@producto) OR codigo = @codigo)";
             DBScript.dbCommand.CommandText = checkSql;
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@producto", nombreIF.text.ToLower()));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@codigo", codigoIF.text.ToLower()));

@@ -35,10 +35,11 @@ CREATE TABLE IF NOT EXISTS Empleados (
 );
 
 -- Articles are looked up, edited and deleted by codigo; both codigo and producto are unique, and
--- OpcionesPorMercaderia reports the UNIQUE failure of an edit as a duplicate.
+-- OpcionesPorMercaderia reports the UNIQUE failure of an edit as a duplicate. Codes compare without
+-- regard to case, so CreacionMercaderia's check finds a code already used in any case.
 CREATE TABLE IF NOT EXISTS Mercaderia (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    codigo TEXT NOT NULL UNIQUE,
+    codigo TEXT NOT NULL UNIQUE COLLATE NOCASE,
     producto TEXT NOT NULL UNIQUE,
     "precio unitario" REAL DEFAULT 0,
     promocion REAL DEFAULT 0,
