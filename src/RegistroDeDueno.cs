@@ -131,7 +131,7 @@ public class RegistroDeDueno : MonoBehaviour
             DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
             // Only one owner row should exist, so any earlier owner is removed before inserting.
             // Repeating this step replaces the owner instead of duplicating it.
-            string eliminarDueno = "DELETE FROM Empleados WHERE puesto = 'Duen@'";
+            string eliminarDueno = "DELETE FROM Empleados WHERE puesto = 'Dueñ@'";
             DBScript.dbCommand.CommandText = eliminarDueno;
             DBScript.dbCommand.ExecuteNonQuery();
 
@@ -144,7 +144,7 @@ public class RegistroDeDueno : MonoBehaviour
             DBScript.dbCommand.CommandText = query;
             DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@nombre", nombreDuenoIF.text));
             DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@apellido", apellidoDuenoIF.text));
-            DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@puesto", "Duen@"));
+            DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@puesto", "Dueñ@"));
             // The Parse calls throw on text that is not a number, such as a commission of "abc".
             // The catch below then only logs the error, and the old owner is already deleted.
             DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@ventaHistorica", double.Parse(ventaHistoricaDuenoIF.text)));

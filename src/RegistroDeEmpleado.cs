@@ -187,7 +187,7 @@ public class RegistroDeEmpleado : MonoBehaviour
             DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
 
             //Eliminar todos los registros de la tabla antes de insertar el nuevo dato
-            string deleteString = "DELETE FROM Empleados WHERE puesto <> 'Duen@'";
+            string deleteString = "DELETE FROM Empleados WHERE puesto <> 'Dueñ@'";
 
             //Definir el texto del comando
             DBScript.dbCommand.CommandText = deleteString;

@@ -18,7 +18,7 @@ public class EmpleadosTests
         var j = new Jugador("Empleados", () =>
         {
             const string sql = "INSERT INTO Empleados (nombre, apellido, puesto, 'venta historica', 'fecha de ingreso', dni, email, telefono, contrasena, comision) VALUES (@0, @1, @2, @3, @4, @5, @6, @7, @8, @9)";
-            Jugador.Sql(sql, "Ana", "Pérez", "Duen@", 1234.5, "01/03/2026", "30111222", "ana@tienda.com", "3415550000", Hash("clave"), 10.0);
+            Jugador.Sql(sql, "Ana", "Pérez", "Dueñ@", 1234.5, "01/03/2026", "30111222", "ana@tienda.com", "3415550000", Hash("clave"), 10.0);
             Jugador.Sql(sql, "Luis", "Gómez", "Vendedor@", 0.0, "02/03/2026", "-", "-", "-", "", 5.0);
         });
         j.Ejecutar(""); // the first frame: Start lists the employees
@@ -44,7 +44,7 @@ public class EmpleadosTests
     {
         using (var j = Escena())
         {
-            Assert.Equal(new[] { "Ana", "Pérez", "Duen@", "1234.50", "10" }, Fila(j, 0));
+            Assert.Equal(new[] { "Ana", "Pérez", "Dueñ@", "1234.50", "10" }, Fila(j, 0));
             Assert.Equal(new[] { "Luis", "Gómez", "Vendedor@", "0.00", "5" }, Fila(j, 1));
             Assert.Contains(Lista + "Empleado(Clone)/BotonInfo: Button (clickable)", j.Pantalla(), StringComparison.Ordinal);
         }

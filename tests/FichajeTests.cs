@@ -18,7 +18,7 @@ public class FichajeTests
             Jugador.Sql(art, "222", "Azúcar", "50.5", "10");
             Jugador.Sql(art, "333", "Café", "100.3", "5");
             const string emp = "INSERT INTO Empleados (nombre, apellido, puesto, 'venta historica', 'fecha de ingreso', dni, email, telefono, contrasena, comision) VALUES (@0, @1, @2, 0.0, '01/01/2026', '1', 'e', 't', 'x', 0.0)";
-            Jugador.Sql(emp, "Ana", "Ruiz", "Duen@");
+            Jugador.Sql(emp, "Ana", "Ruiz", "Dueñ@");
             Jugador.Sql(emp, "Beto", "Paz", "Vendedor@");
             const string mdp = "INSERT INTO MediosDePago (medio, descripcion, estado, 'fecha de creacion', cuotas) VALUES (@0, '-', @1, '01/01/2026', @2)";
             Jugador.Sql(mdp, "Efectivo", "Habilitado", "No");

@@ -80,7 +80,7 @@ public class IntroduccionTests
             Assert.StartsWith("scene Inicio", j.Pantalla());
             Assert.Equal("Almacén Sol", Jugador.Filas("SELECT nombre FROM DatosTienda").Single()[0]);
             var empleados = Jugador.Filas("SELECT nombre, puesto, email, contrasena, comision FROM Empleados ORDER BY id");
-            Assert.Equal(new[] { "Ana", "Duen@", "ana@sol.com", Hash("clave1"), "5" }, empleados[0]);
+            Assert.Equal(new[] { "Ana", "Dueñ@", "ana@sol.com", Hash("clave1"), "5" }, empleados[0]);
             Assert.Equal(new[] { "Luis", "Vendedor@", "-", "", "3" }, empleados[1]);
             Assert.Equal(new[] { "779", "Yerba", "1500", "10" }, Jugador.Filas("SELECT codigo, producto, \"precio unitario\", stock FROM Mercaderia").Single());
             Assert.Equal(new[] { "Efectivo", "Habilitado", "No" }, Jugador.Filas("SELECT medio, estado, cuotas FROM MediosDePago").Single());
@@ -161,7 +161,7 @@ public class IntroduccionTests
             Assert.True(Clicable("PanelEmpleado/SiguienteBtn"));
 
             j.Ejecutar("click PanelEmpleado/SiguienteBtn");
-            Assert.Equal(new[] { "Luz", "Encargad@", "luz@sol.com", Hash("1234") }, Jugador.Filas("SELECT nombre, puesto, email, contrasena FROM Empleados WHERE puesto <> 'Duen@'").Single());
+            Assert.Equal(new[] { "Luz", "Encargad@", "luz@sol.com", Hash("1234") }, Jugador.Filas("SELECT nombre, puesto, email, contrasena FROM Empleados WHERE puesto <> 'Dueñ@'").Single());
             Assert.Equal("mercaderia", PlayerPrefs.GetString("introduccion"));
         }
     }
