@@ -1,3 +1,4 @@
+using static Jugador;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -34,7 +35,6 @@ public class CajasTests
     }
 
     /// <summary>Assert.Contains on strings needs facades that the test project does not reference.</summary>
-    internal static void Contiene(string parte, string texto) => Assert.True(texto.Contains(parte), "Falta \"" + parte + "\" en:\n" + texto);
 
     static string Fila(Jugador j, string ruta, params string[] hijos) => string.Join(" | ", hijos.Select(h => j.Texto(ruta + "/" + h)));
 
@@ -44,7 +44,7 @@ public class CajasTests
         using (var j = new Jugador("Cajas", () => { Venta("C3", "Té", 2, 3, 0, "Ana Ruiz", "Efectivo (1)", "11/03/2026 - 06:00:00 PM"); Archivar(Archivada); DosVentas(); }))
         {
             var pantalla = j.Pantalla();
-            Contiene("PanelCajas/Cajas/Caja(Clone)/Nombre: Text \"CAJA ABIERTA ACTUAL\"", pantalla);
+            Ve("PanelCajas/Cajas/Caja(Clone)/Nombre: Text \"CAJA ABIERTA ACTUAL\"", pantalla);
             Assert.Equal("CAJA ABIERTA ACTUAL | 7 | 33.00 | 1.00 | 32.00", Fila(j, "PanelCajas/Cajas/0", "Nombre", "Unidades", "Subtotal", "Descuentos", "Total"));
             Assert.Equal(Archivada + " | 3 | 6.00 | 0.00 | 6.00", Fila(j, "PanelCajas/Cajas/1", "Nombre", "Unidades", "Subtotal", "Descuentos", "Total"));
         }
@@ -163,7 +163,7 @@ public class CajasTests
     {
         using (var j = new Jugador("Cajas"))
         {
-            Contiene("PanelNavegacion/BotonCerrarCaja: Button (not clickable)", j.Ejecutar("click BotonOpciones", "show"));
+            Ve("PanelNavegacion/BotonCerrarCaja: Button (not clickable)", j.Ejecutar("click BotonOpciones", "show"));
         }
     }
 
@@ -173,7 +173,7 @@ public class CajasTests
         using (var j = new Jugador("Cajas", DosVentas))
         {
             var salida = j.Ejecutar("click BotonOpciones", "click PanelNavegacion/BotonCerrarCaja", "click PanelAdvertenciaCierreCaja/BotonConfirmar");
-            Contiene("IndexOutOfRangeException", salida);
+            Ve("IndexOutOfRangeException", salida);
             Assert.False(salida.Contains("Inicio"), salida);
             Assert.Equal("3", Jugador.Filas("SELECT COUNT(*) FROM VentasDelDia")[0][0]);
             Assert.Empty(Jugador.Filas("SELECT name FROM sqlite_master WHERE name LIKE 'CAJA_CERRADA%' UNION ALL SELECT id FROM Registros"));
@@ -210,7 +210,7 @@ public class CajasTests
     {
         using (var j = new Jugador("Cajas", DosVentas))
         {
-            Contiene("cannot click BotonRegistros: it is not interactable", j.Ejecutar("click PanelCajas/Cajas/0/BotonVer", "click BotonOpciones", "click PanelNavegacion/BotonRegistros"));
+            Ve("cannot click BotonRegistros: it is not interactable", j.Ejecutar("click PanelCajas/Cajas/0/BotonVer", "click BotonOpciones", "click PanelNavegacion/BotonRegistros"));
         }
     }
 }

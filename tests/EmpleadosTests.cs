@@ -1,3 +1,4 @@
+using static Jugador;
 using System;
 using System.Linq;
 using System.Security.Cryptography;
@@ -9,7 +10,6 @@ public class EmpleadosTests
 {
     const string Lista = "Canvas/Principal/Lista/", Crear = "Canvas/PanelCrearEmpleado/", Editar = "Canvas/PanelEditarEmpleado/";
 
-    static string Hash(string clave) => Convert.ToBase64String(SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(clave)));
 
     /// <summary>The scene after the setup wizard: the owner as RegistroDeDueno stores it and a
     /// salesman as RegistroDeEmpleado stores it (no password).</summary>
@@ -27,11 +27,8 @@ public class EmpleadosTests
 
     static string[] Fila(Jugador j, int i) => Enumerable.Range(0, 5).Select(c => j.Texto(Lista + i + "/" + c)).ToArray();
 
-    static bool Activo(Jugador j, string ruta) => j.En(ruta.TrimEnd('/'))?.activeInHierarchy == true;
 
-    static bool Clicable(Jugador j, string ruta) => j.En(ruta).GetComponent<Button>().interactable;
 
-    static string[] UltimoRegistro() => Jugador.Filas("SELECT persona, accion, objetivo, donde FROM Registros").Last();
 
     static void AbrirCrear(Jugador j) => j.Ejecutar("click Canvas/Principal/BotonOpciones", "click Canvas/PanelOpcionesGenerales/BotonCrear");
 

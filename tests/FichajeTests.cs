@@ -1,3 +1,4 @@
+using static Jugador;
 using System;
 using System.Linq;
 using UnityEngine;
@@ -45,7 +46,6 @@ public class FichajeTests
     static string Campo(Jugador j, string ruta) => j.En(ruta).GetComponent<InputField>().text;
 
     /// <summary>Assert.Contains on strings needs facades this build lacks.</summary>
-    static void Ve(string esperado, string pantalla) => Assert.True(pantalla.Contains(esperado), "falta: " + esperado + "\n" + pantalla);
 
     static int Cuenta(string tabla) => int.Parse(Jugador.Filas("SELECT COUNT(*) FROM " + tabla)[0][0]);
 

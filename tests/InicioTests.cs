@@ -1,3 +1,4 @@
+using static Jugador;
 using System;
 using System.Diagnostics;
 using System.Globalization;
@@ -33,7 +34,6 @@ public class InicioTests : IDisposable
         return puerto;
     }
 
-    static string Hash(string s) => Convert.ToBase64String(SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(s)));
 
     static string Fecha(DateTime d) => d.ToString(Formato, CultureInfo.InvariantCulture);
 
@@ -48,11 +48,8 @@ public class InicioTests : IDisposable
         antes?.Invoke();
     });
 
-    static void Ve(string parte, string texto) => Assert.True(texto.Contains(parte), $"\"{parte}\" no está en:\n{texto}");
 
-    static bool Activo(Jugador j, string ruta) => j.En(ruta)?.activeInHierarchy == true;
 
-    static bool Clic(Jugador j, string ruta) => j.En(ruta).GetComponent<Button>().interactable;
 
     static void Esperar(Jugador j, Func<bool> hasta)
     {
@@ -111,7 +108,7 @@ public class InicioTests : IDisposable
             Ve("14 días, 23:59:", antes);
             var inicio = DateTime.ParseExact(PlayerPrefs.GetString("fechaInicioLicencia"), Formato, CultureInfo.InvariantCulture);
             Assert.InRange((DateTime.Now - inicio).TotalSeconds, 0, 60);
-            Assert.True(Clic(j, "PanelFrontal/Empleados") && Clic(j, "PanelFrontal/OpcionesBtn") && Clic(j, "PanelFrontal/NuevaCaja"));
+            Assert.True(Clicable(j, "PanelFrontal/Empleados") && Clicable(j, "PanelFrontal/OpcionesBtn") && Clicable(j, "PanelFrontal/NuevaCaja"));
             j.Ejecutar("wait 1.1");
             Assert.NotEqual(antes, j.Texto("AvisoLicencia/TiempoRestante"));
         }
@@ -183,8 +180,8 @@ public class InicioTests : IDisposable
     {
         using (var j = Abrir())
         {
-            Assert.True(Clic(j, "PanelFrontal/NuevaCaja"));
-            Assert.False(Clic(j, "PanelFrontal/Fichaje"));
+            Assert.True(Clicable(j, "PanelFrontal/NuevaCaja"));
+            Assert.False(Clicable(j, "PanelFrontal/Fichaje"));
             j.Ejecutar("click PanelFrontal/NuevaCaja");
             Assert.Equal("Fichaje", Jugador.Escena);
             string nombre = "CAJA_ABIERTA: " + DateTime.Now.ToString("dd/MM/yyyy");
@@ -193,7 +190,7 @@ public class InicioTests : IDisposable
             Assert.Equal(new[] { "Se abrió una nueva caja:", "'" + nombre + "'", "Cajas" }, fila);
             Player.LoadNow("Inicio");
             Ve($"PanelFrontal/NombreCajaActual: Text \"NOMBRE CAJA ACTUAL: '{nombre}'\"", j.Pantalla());
-            Assert.False(Clic(j, "PanelFrontal/NuevaCaja"));
+            Assert.False(Clicable(j, "PanelFrontal/NuevaCaja"));
             j.Ejecutar("click PanelFrontal/Fichaje");
             Assert.Equal("Fichaje", Jugador.Escena);
         }
@@ -209,7 +206,7 @@ public class InicioTests : IDisposable
         }
         using (var j = Abrir(() => Jugador.Sql("INSERT INTO VentasDelDia (codigo, cantidad) VALUES ('1', 2)")))
         {
-            Assert.True(Clic(j, "PanelFrontal/Fichaje"));
+            Assert.True(Clicable(j, "PanelFrontal/Fichaje"));
             j.Ejecutar("click PanelFrontal/SalirBtn");
             Assert.False(Player.QuitRequested);
             Assert.False(Activo(j, "PanelFrontal"));
@@ -300,10 +297,10 @@ public class InicioTests : IDisposable
             j.Ejecutar("type FormularioActivacion/Licencia1 ab-c!d9");
             Assert.Equal("abcd", j.En("FormularioActivacion/Licencia1").GetComponent<InputField>().text);
             Assert.Same(j.En("FormularioActivacion/Licencia2"), EventSystem.current.selected);
-            Assert.False(Clic(j, "FormularioActivacion/ActivarBtn"));
+            Assert.False(Clicable(j, "FormularioActivacion/ActivarBtn"));
             j.Ejecutar("clipboard 1111-2222", "click FormularioActivacion/PegarBtn");
             Ve("Licencia3: InputField \"\"", j.Pantalla());
-            Assert.False(Clic(j, "FormularioActivacion/ActivarBtn"));
+            Assert.False(Clicable(j, "FormularioActivacion/ActivarBtn"));
             for (int vez = 0; vez < 2; vez++)
             {
                 j.Ejecutar("clipboard AAAA-BBBB-CCCC-DDDD", "key LeftControl+V");

@@ -1,3 +1,4 @@
+using static Jugador;
 using System;
 using System.IO;
 using System.Linq;
@@ -46,7 +47,6 @@ public class IntroduccionTests
         return Enumerable.Range(0, puntos.childCount).Single(i => puntos.GetChild(i).GetComponent<Image>().color.r == 0f);
     }
 
-    static string Hash(string clave) => Convert.ToBase64String(SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(clave)));
 
     static string Archivo(Jugador j, string nombre)
     {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Mono.Data.Sqlite;
 using UnityEngine;
 using UnityEngine.UI;
@@ -45,6 +46,17 @@ public sealed class Jugador : IDisposable
     public static string Escena => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
     public GameObject En(string ruta) => Player.FindPath(ruta);
+
+    public static bool Activo(Jugador j, string ruta) => j.En(ruta.TrimEnd('/'))?.activeInHierarchy == true;
+
+    public static bool Clicable(Jugador j, string ruta) => j.En(ruta).GetComponent<Button>().interactable;
+
+    public static void Ve(string parte, string texto) => Assert.True(texto.Contains(parte), $"\"{parte}\" no está en:\n{texto}");
+
+    /// <summary>A password as HasheoDeContrasena stores it.</summary>
+    public static string Hash(string clave) => Convert.ToBase64String(System.Security.Cryptography.SHA256.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(clave)));
+
+    public static string[] UltimoRegistro() => Filas("SELECT persona, accion, objetivo, donde FROM Registros").Last();
 
     public string Texto(string ruta) => En(ruta).GetComponent<Text>().text;
 

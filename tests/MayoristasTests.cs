@@ -1,3 +1,4 @@
+using static Jugador;
 using System;
 using System.Linq;
 using UnityEngine.UI;
@@ -36,13 +37,10 @@ public class MayoristasTests
 
     static string[] Textos(Jugador j, string ruta, params int[] hijos) => hijos.Select(i => j.Texto(ruta + "/" + i)).ToArray();
 
-    static bool Activo(Jugador j, string ruta) => j.En(ruta)?.activeInHierarchy == true;
 
-    static bool Clicable(Jugador j, string ruta) => j.En(ruta).GetComponent<Button>().interactable;
 
     static string[] Tablas() => Jugador.Filas("SELECT name FROM sqlite_master WHERE name LIKE 'MAYORISTA: %' ORDER BY name").Select(f => f[0]).ToArray();
 
-    static string[] UltimoRegistro() => Jugador.Filas("SELECT persona, accion, objetivo, donde FROM Registros").Last();
 
     static void Opcion(Jugador j, int fila, string boton) => j.Ejecutar("click " + Lista + fila + "/BotonOpciones", "click Canvas/PanelOpcionesMayorista/" + boton);
 

@@ -1,3 +1,4 @@
+using static Jugador;
 using System;
 using static System.StringComparison;
 using System.Linq;
@@ -21,9 +22,7 @@ public class MediosDePagoTests
 
     static string[][] Tabla() => Jugador.Filas("SELECT medio, descripcion, estado, [fecha de creacion], cuotas FROM MediosDePago ORDER BY id").ToArray();
 
-    static string[] Registro() => Jugador.Filas("SELECT persona, accion, objetivo, donde FROM Registros").Last();
 
-    static bool Clicable(Jugador j, string boton) => j.En(boton).GetComponent<Button>().interactable;
 
     static void AbrirOpciones(Jugador j, int fila, string boton) => j.Ejecutar($"click {Lista}{fila}/OpcionesBtn", $"click Canvas/PanelOpcionesMdpago/{boton}Btn");
 
@@ -50,7 +49,7 @@ public class MediosDePagoTests
 
             var hoy = DateTime.Now.ToString("dd/MM/yyyy");
             Assert.Equal(new[] { "Transferencia", "-", "Deshabilitado", hoy, "Sí" }, Tabla().Single());
-            Assert.Equal(new[] { "Anónimo", "creó el medio de pago", "'Transferencia'", "MediosDePago" }, Registro());
+            Assert.Equal(new[] { "Anónimo", "creó el medio de pago", "'Transferencia'", "MediosDePago" }, UltimoRegistro());
             Assert.Equal(new[] { "Transferencia", "Sí", "Deshabilitado", "-", hoy }, Fila(j, 0));
         }
     }
@@ -71,7 +70,7 @@ public class MediosDePagoTests
                 $"type {Editar}Detalles/DetallesIF Visa", "click Canvas/PanelEditarMedioDePago/ConfirmarBtn");
 
             Assert.Equal(new[] { "Tarjeta de crédito", "Visa", "Habilitado", "03/02/2026", "Sí" }, Tabla()[1]);
-            Assert.Equal(new[] { "Anónimo", "editó el medio de pago", "'Tarjeta de crédito'", "MediosDePago" }, Registro());
+            Assert.Equal(new[] { "Anónimo", "editó el medio de pago", "'Tarjeta de crédito'", "MediosDePago" }, UltimoRegistro());
             Assert.Equal("Tarjeta de crédito", j.Texto(Lista + "1/Medio"));
         }
     }
@@ -90,7 +89,7 @@ public class MediosDePagoTests
             AbrirOpciones(j, 0, "Eliminar");
             j.Ejecutar("click Canvas/PanelEliminarMedioDePago/EliminarBtn");
             Assert.Equal("Tarjeta", Tabla().Single()[0]);
-            Assert.Equal(new[] { "Anónimo", "eliminó el medio de pago", "'EFECTIVO'", "MediosDePago" }, Registro());
+            Assert.Equal(new[] { "Anónimo", "eliminó el medio de pago", "'EFECTIVO'", "MediosDePago" }, UltimoRegistro());
             Assert.Equal(1, j.En("Canvas/Lista/Contenido").transform.childCount);
         }
     }

@@ -1,3 +1,4 @@
+using static Jugador;
 using System;
 using static System.StringComparison;
 using System.Linq;
@@ -21,7 +22,6 @@ public class MercaderiaTests
 
     static string[] Fila(Jugador j, int fila) => Enumerable.Range(0, 9).Select(i => j.Texto(Lista + fila + "/" + i)).ToArray();
 
-    static string[] Registro() => Jugador.Filas("SELECT persona, accion, objetivo, donde FROM Registros").Last();
 
     static string Boton(string panel, string boton) => $"Canvas/{panel}/{boton}Btn: Button ";
 
@@ -49,7 +49,7 @@ public class MercaderiaTests
             var hoy = DateTime.Now.ToString("dd/MM/yyyy");
             Assert.Equal(new[] { "P1", "Pan", "2.5", "0", "4", "0", "-", "-", hoy },
                 Jugador.Filas("SELECT codigo, producto, [precio unitario], promocion, stock, [unidades vendidas], fabricante, proveedor, [fecha de creacion] FROM Mercaderia").Single());
-            Assert.Equal(new[] { "Anónimo", "creó la mercadería", "'Pan'", "Mercadería" }, Registro());
+            Assert.Equal(new[] { "Anónimo", "creó la mercadería", "'Pan'", "Mercadería" }, UltimoRegistro());
             Assert.Equal(new[] { "P1", "Pan", "2.50", "0", "4", "0", hoy, "-", "-" }, Fila(j, 0));
             Assert.False(j.En(Crear).activeSelf);
         }
@@ -70,7 +70,7 @@ public class MercaderiaTests
 
             Assert.Equal(new[] { "XYZ9", "Yerba Mate", "1500.5", "7", "-" },
                 Jugador.Filas("SELECT codigo, producto, [precio unitario], stock, fabricante FROM Mercaderia ORDER BY id").First());
-            Assert.Equal(new[] { "Anónimo", "editó la mercadería", "'Yerba Mate'", "Mercadería" }, Registro());
+            Assert.Equal(new[] { "Anónimo", "editó la mercadería", "'Yerba Mate'", "Mercadería" }, UltimoRegistro());
             Assert.Equal("Yerba Mate", j.Texto(Lista + "0/Producto"));
         }
     }
@@ -88,7 +88,7 @@ public class MercaderiaTests
 
             j.Ejecutar($"click {Lista}0/OpcionesBtn", "click Canvas/PanelOpcionesMercaderia/EliminarBtn", "click Canvas/PanelEliminarMercaderia/EliminarBtn");
             Assert.Equal("DEF2", Jugador.Filas("SELECT codigo FROM Mercaderia").Single()[0]);
-            Assert.Equal(new[] { "Anónimo", "eliminó la mercadería", "'YERBA'", "Mercadería" }, Registro());
+            Assert.Equal(new[] { "Anónimo", "eliminó la mercadería", "'YERBA'", "Mercadería" }, UltimoRegistro());
             Assert.Equal(1, j.En("Canvas/Lista/Contenido").transform.childCount);
             Assert.Equal("Azúcar", j.Texto(Lista + "0/Producto"));
         }

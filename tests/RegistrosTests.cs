@@ -1,3 +1,4 @@
+using static Jugador;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -26,7 +27,7 @@ public class RegistrosTests
     {
         using (var j = new Jugador("Registros", Entradas))
         {
-            CajasTests.Contiene("Registros/RegistroGeneral(Clone)/Descripcion: Text \"Ana Ruiz creó la mercadería 'Yerba'\"", j.Pantalla());
+            Ve("Registros/RegistroGeneral(Clone)/Descripcion: Text \"Ana Ruiz creó la mercadería 'Yerba'\"", j.Pantalla());
             Assert.Equal(new[]
             {
                 "10/03/2026 - 08:00:00 AM | Ana Ruiz creó la mercadería 'Yerba' | Mercadería",
