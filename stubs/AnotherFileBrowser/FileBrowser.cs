@@ -41,16 +41,7 @@ namespace AnotherFileBrowser.Windows
                 return;
             }
 
-            string ruta = linea.Trim();
-            try
-            {
-                ruta = Path.GetFullPath(ruta);
-            }
-            catch (Exception e)
-            {
-                salida.WriteLine("[Diálogo de archivo] Ruta no válida: " + linea.Trim() + " (" + e.Message + ")");
-                return;
-            }
+            string ruta = Path.GetFullPath(linea.Trim());
 
             if (!File.Exists(ruta))
             {
@@ -59,7 +50,7 @@ namespace AnotherFileBrowser.Windows
             }
 
             List<string> patrones = PatronesDelFiltro(bp.filter, bp.filterIndex);
-            if (patrones.Count > 0 && !patrones.Any(p => Coincide(Path.GetFileName(ruta), p)))
+            if (!patrones.Any(p => Coincide(Path.GetFileName(ruta), p)))
             {
                 salida.WriteLine("[Diálogo de archivo] El archivo no coincide con el filtro (" + string.Join("; ", patrones) + "): " + ruta);
                 return;
@@ -69,26 +60,16 @@ namespace AnotherFileBrowser.Windows
             filepath?.Invoke(ruta);
         }
 
-        /// <summary>The patterns of the chosen pair; none (anything goes) where there is no filter.</summary>
+        /// <summary>The patterns of the chosen description/patterns pair (0 and 1 both mean the first).</summary>
         static List<string> PatronesDelFiltro(string filtro, int indice)
         {
-            var patrones = new List<string>();
-            if (string.IsNullOrWhiteSpace(filtro)) return patrones;
-
             string[] partes = filtro.Split('|');
-            int pares = partes.Length / 2;
-            if (pares == 0)
-                return partes[0].Split(';').Select(p => p.Trim()).Where(p => p.Length > 0).ToList();
-
-            int par = indice <= 1 ? 0 : indice - 1;
-            if (par >= pares) par = 0;
-            return partes[par * 2 + 1].Split(';').Select(p => p.Trim()).Where(p => p.Length > 0).ToList();
+            return partes[Math.Max(indice, 1) * 2 - 1].Split(';').Select(p => p.Trim()).Where(p => p.Length > 0).ToList();
         }
 
         /// <summary>Wildcards * and ?, without regard to case, as Windows matches file names.</summary>
         static bool Coincide(string nombre, string patron)
         {
-            if (patron == "*" || patron == "*.*") return true;
             string regex = "^" + Regex.Escape(patron).Replace("\\*", ".*").Replace("\\?", ".") + "$";
             return Regex.IsMatch(nombre, regex, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
         }

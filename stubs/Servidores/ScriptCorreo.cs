@@ -4,7 +4,6 @@
 // (emailEmpleado, nombreEmpleado), the shop (nombreTienda / nombreContacto), the date it was
 // asked for (fechaActual), then the HTML message (mensaje). It answers
 // "Correo enviado correctamente."; a form without recipient or message gets 400.
-// Takes the form urlencoded or as multipart/form-data.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,48 +41,20 @@ class ScriptCorreo
         string nombre;
         int n = 1;
         while (File.Exists(nombre = Path.Combine(bandeja, "correo-" + n.ToString("000") + ".eml"))) n++;
-        File.WriteAllText(nombre + ".tmp", eml.ToString(), new UTF8Encoding(false));
-        File.Move(nombre + ".tmp", nombre);
+        File.WriteAllText(nombre, eml.ToString(), new UTF8Encoding(false));
 
         return new Respuesta(200, "Correo enviado correctamente.", "correo a " + destinatario + " en " + Path.GetFileName(nombre));
     }
 
+    /// <summary>The urlencoded form that UnityWebRequest.Post sends.</summary>
     static Dictionary<string, string> LeerFormulario(HttpListenerRequest req)
     {
-        var campos = new Dictionary<string, string>();
-        string cuerpo;
         using (var lector = new StreamReader(req.InputStream, Encoding.UTF8))
-            cuerpo = lector.ReadToEnd();
-        string tipo = req.ContentType ?? "";
-
-        if (tipo.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase))
         {
-            int b = tipo.IndexOf("boundary=", StringComparison.OrdinalIgnoreCase);
-            if (b < 0) return campos;
-            string limite = "--" + tipo.Substring(b + 9).Split(';')[0].Trim().Trim('"');
-            foreach (string parte in cuerpo.Split(new[] { limite }, StringSplitOptions.None))
-            {
-                int fin = parte.IndexOf("\r\n\r\n", StringComparison.Ordinal);
-                if (fin < 0) continue;
-                string cabeceras = parte.Substring(0, fin);
-                int i = cabeceras.IndexOf("name=\"", StringComparison.OrdinalIgnoreCase);
-                if (i < 0) continue;
-                string nombre = cabeceras.Substring(i + 6, cabeceras.IndexOf('"', i + 6) - (i + 6));
-                string valor = parte.Substring(fin + 4);
-                if (valor.EndsWith("\r\n")) valor = valor.Substring(0, valor.Length - 2);
-                campos[nombre] = valor;
-            }
+            var formulario = HttpUtility.ParseQueryString(lector.ReadToEnd(), Encoding.UTF8);
+            var campos = new Dictionary<string, string>();
+            foreach (string k in formulario.AllKeys) if (k != null) campos[k] = formulario[k];
+            return campos;
         }
-        else
-        {
-            foreach (string par in cuerpo.Split('&'))
-            {
-                if (par.Length == 0) continue;
-                int igual = par.IndexOf('=');
-                string k = HttpUtility.UrlDecode(igual < 0 ? par : par.Substring(0, igual), Encoding.UTF8);
-                campos[k] = igual < 0 ? "" : HttpUtility.UrlDecode(par.Substring(igual + 1), Encoding.UTF8);
-            }
-        }
-        return campos;
     }
 }

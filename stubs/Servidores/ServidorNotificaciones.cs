@@ -1,7 +1,6 @@
 // Stand-in for the notifications server (GET /api/getNotifications). It serves the notifications
 // kept in a JSON file, read on every request: an array of objects with the string fields
-// "notification" and "redirect" (redirect may be missing or empty), or an object whose
-// "notifications" field holds that array. It answers with a compact JSON array of
+// "notification" and "redirect" (redirect may be missing or empty). It answers with a compact JSON array of
 // {"notification":"…","redirect":"…"} objects, in that field order and without spaces, as
 // LecturaNotificaciones splits it; "[]" where the file does not exist or is empty.
 using System;
@@ -27,9 +26,6 @@ class ServidorNotificaciones
             object raiz;
             try { raiz = new JavaScriptSerializer().DeserializeObject(texto); }
             catch (Exception e) { return new Respuesta(500, "Archivo de notificaciones no válido: " + e.Message); }
-
-            if (raiz is Dictionary<string, object> envoltorio)
-                raiz = envoltorio.ContainsKey("notifications") ? envoltorio["notifications"] : new object[] { envoltorio };
 
             foreach (object elemento in raiz as IEnumerable ?? new object[0])
             {
