@@ -54,14 +54,12 @@ public class InformacionDeVenta : MonoBehaviour
             {
                 vendedores.Add(DBScript.dataReader.GetString(0) + " " + DBScript.dataReader.GetString(1));
             }
-
-            DBScript.CerrarDB();
         }
         catch (Exception e)
         {
             Debug.Log(e.Message);
-            DBScript.CerrarDB();
         }
+        DBScript.CerrarDB();
 
         vendedoresDropdown.ClearOptions();
         vendedoresDropdown.AddOptions(vendedores);
@@ -88,34 +86,21 @@ public class InformacionDeVenta : MonoBehaviour
             while (DBScript.dataReader.Read())
             {
                 mediosDePago.Add(DBScript.dataReader.GetString(0));
-                mdPagoConCuotas.Add(AceptaCuotas(DBScript.dataReader.GetString(1)));
+                // The cuotas column holds the option text of the payment-method forms, "Sí" or "No".
+                mdPagoConCuotas.Add(DBScript.dataReader.GetString(1) == "Sí");
             }
-
-            DBScript.CerrarDB();
         }
         catch (Exception e)
         {
             Debug.Log(e.Message);
-            DBScript.CerrarDB();
-            // A partly read list would leave names and flags out of step.
-            mediosDePago.Clear();
-            mdPagoConCuotas.Clear();
         }
+        DBScript.CerrarDB();
 
         mediosDePago.Add(opcionMultiplesMdpago);
 
         mdPagoDropdown.ClearOptions();
         mdPagoDropdown.AddOptions(mediosDePago);
         mdPagoDropdown.value = 0;
-    }
-
-    /// <summary>
-    /// The cuotas column holds the option text of the payment-method forms, "Sí" or "No".
-    /// </summary>
-    bool AceptaCuotas(string cuotas)
-    {
-        string valor = cuotas.Trim().ToLowerInvariant();
-        return valor == "sí" || valor == "si";
     }
 
     bool EsOpcionMultiplesMdpago(int index)

@@ -63,16 +63,6 @@ public class MostrarMercaderia : MonoBehaviour
     /// affinity converts it); a NULL counts as 0.
     /// </summary>
     double LeerNumero(int columna) {
-        if (DBScript.dataReader.IsDBNull(columna)) {
-            return 0d;
-        }
-        try {
-            return DBScript.dataReader.GetDouble(columna);
-        }
-        catch (InvalidCastException) {
-            // Text that the affinity could not turn into a number; GetValue converts it as SQLite
-            // does, for example "10 u" gives 10.
-            return Convert.ToDouble(DBScript.dataReader.GetValue(columna));
-        }
+        return DBScript.dataReader.IsDBNull(columna) ? 0d : Convert.ToDouble(DBScript.dataReader.GetValue(columna));
     }
 }
