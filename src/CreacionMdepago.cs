@@ -161,11 +161,9 @@ public class CreacionMdepago : MonoBehaviour
 
     private void ReiniciarFormulario()
     {
-        // Only children that themselves carry an InputField are matched. The field cleared is the
-        // child's first child.
         foreach(Transform child in IFSContainer.transform)
         {
-            if (child.GetComponent<InputField>())
+            if (child.GetChild(0).GetComponent<InputField>())
             {
                 child.GetChild(0).GetComponent<InputField>().text = "";
             }

@@ -159,7 +159,7 @@ public class CreacionMercaderia : MonoBehaviour
 
     private void ReiniciarFormulario() {
         foreach (Transform IFTransform in IFSContainer.transform) {
-            if (IFTransform.GetComponent<InputField>()) {
+            if (IFTransform.GetChild(0).GetComponent<InputField>()) {
                 IFTransform.GetChild(0).GetComponent<InputField>().text = "";
             }
         }

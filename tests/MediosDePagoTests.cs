@@ -42,7 +42,9 @@ public class MediosDePagoTests
     {
         using (var j = new Jugador("MediosDePago"))
         {
-            j.Ejecutar("click Canvas/OpcionesBtn", "click Canvas/PanelOpcionesGenerales/CrearBtn");
+            j.Ejecutar("click Canvas/OpcionesBtn", "click Canvas/PanelOpcionesGenerales/CrearBtn", $"type {Crear}Detalles/DetallesIF -",
+                "click Canvas/PanelCrearMedio/CerrarBtn", "click Canvas/OpcionesBtn", "click Canvas/PanelOpcionesGenerales/CrearBtn");
+            Assert.Equal("", j.En($"{Crear}Detalles/DetallesIF").GetComponent<InputField>().text);
             Assert.False(Clicable(j, "Canvas/PanelCrearMedio/CrearBtn"));
             j.Ejecutar($"type {Crear}Nombre/NombreIF Transferencia", $"choose {Crear}Estado/EstadoDropdown 1", $"choose {Crear}Cuotas/CuotasDropdown 1",
                 "click Canvas/PanelCrearMedio/CrearBtn");

@@ -41,8 +41,10 @@ public class MercaderiaTests
     {
         using (var j = new Jugador("Mercaderia"))
         {
-            j.Ejecutar("click Canvas/OpcionesBtn", "click Canvas/PanelOpcionesGenerales/CrearBtn",
-                $"type {Campo(Crear, "Codigo")} P1", $"type {Campo(Crear, "Nombre")} Pan", $"type {Campo(Crear, "Precio")} 2.5");
+            j.Ejecutar("click Canvas/OpcionesBtn", "click Canvas/PanelOpcionesGenerales/CrearBtn", $"type {Campo(Crear, "Codigo")} C300", $"type {Campo(Crear, "Nombre")} yerba",
+                "click Canvas/PanelCrearMercaderia/CerrarBtn", "click Canvas/OpcionesBtn", "click Canvas/PanelOpcionesGenerales/CrearBtn");
+            Assert.Equal(new[] { "", "" }, new[] { "Codigo", "Nombre" }.Select(c => j.En(Campo(Crear, c)).GetComponent<UnityEngine.UI.InputField>().text));
+            j.Ejecutar($"type {Campo(Crear, "Codigo")} P1", $"type {Campo(Crear, "Nombre")} Pan", $"type {Campo(Crear, "Precio")} 2.5");
             Assert.Contains(Boton("PanelCrearMercaderia", "Crear") + "(not clickable)", j.Pantalla(), Ordinal);
             j.Ejecutar($"type {Campo(Crear, "Stock")} 4", "click Canvas/PanelCrearMercaderia/CrearBtn");
 
