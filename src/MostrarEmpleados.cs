@@ -325,7 +325,7 @@ public class MostrarEmpleados : MonoBehaviour
 
         // Boton - Editar Empleado
         editarEmpleadoBtn.onClick.RemoveAllListeners();
-        editarEmpleadoBtn.onClick.AddListener(() => ConfirmarEdicionEmpleado(idEmpleado));
+        editarEmpleadoBtn.onClick.AddListener(() => ConfirmarEdicionEmpleado(idEmpleado, contrasena));
         
         // Mostrar panel
         panelEditarEmpleado.SetActive(true);
@@ -354,7 +354,7 @@ public class MostrarEmpleados : MonoBehaviour
         editarEmpleadoBtn.interactable = formularioCorrecto;
     }
     
-    private void ConfirmarEdicionEmpleado(string idEmpleado)
+    private void ConfirmarEdicionEmpleado(string idEmpleado, string contrasenaGuardada)
     {
         try        
         {
@@ -364,9 +364,9 @@ public class MostrarEmpleados : MonoBehaviour
             string puesto = formularioEdicionContainer.GetChild(2).GetChild(0).GetComponent<Dropdown>().options[formularioEdicionContainer.GetChild(2).GetChild(0).GetComponent<Dropdown>().value].text;
             string email = formularioEdicionContainer.GetChild(3).GetChild(0).GetComponent<InputField>().text;
             string comision = formularioEdicionContainer.GetChild(4).GetChild(0).GetComponent<InputField>().text;
-            // The password field is always hashed, even when empty, so the "-" default below only
-            // applies if HashearContrasena returns an empty string.
-            string contrasena = HasheoDeContrasenaScript.HashearContrasena(formularioEdicionContainer.GetChild(5).GetChild(0).GetComponent<InputField>().text);
+            // The field opens holding the stored hash: it is kept as is, and only a newly typed password is hashed.
+            string contrasena = formularioEdicionContainer.GetChild(5).GetChild(0).GetComponent<InputField>().text;
+            if (contrasena != contrasenaGuardada) {contrasena = HasheoDeContrasenaScript.HashearContrasena(contrasena); }
             string dni = formularioEdicionContainer.GetChild(6).GetChild(0).GetComponent<InputField>().text;
             string ventaHistorica = formularioEdicionContainer.GetChild(7).GetChild(0).GetComponent<InputField>().text;
             string ingreso = formularioEdicionContainer.GetChild(8).GetChild(0).GetComponent<InputField>().text;

@@ -154,6 +154,16 @@ public class EmpleadosTests
             Assert.Equal(new[] { "Luis", "Vendedor@", "6", "3415551111" }, Jugador.Filas("SELECT nombre, puesto, comision, telefono FROM Empleados WHERE id = 2")[0]);
             Assert.Equal(new[] { "Anónimo", "editó al empleado", "'Luis Gómez'", "Empleados" }, UltimoRegistro());
             Assert.Equal("6", Fila(j, 1)[4]);
+
+            // The password field opens with the stored hash: kept as is, and hashed only when retyped.
+            j.Ejecutar("click " + Lista + "0/BotonInfo", "click Canvas/PanelOpcionesEmpleado/BotonEditar");
+            Tipear(j, Editar, "Comision=7");
+            j.Ejecutar("click " + Editar + "BotonConfirmar", "");
+            Assert.Equal(new[] { "7", Hash("clave") }, Jugador.Filas("SELECT comision, contrasena FROM Empleados WHERE id = 1")[0]);
+            j.Ejecutar("click " + Lista + "0/BotonInfo", "click Canvas/PanelOpcionesEmpleado/BotonEditar");
+            Tipear(j, Editar, "Contrasena=nueva");
+            j.Ejecutar("click " + Editar + "BotonConfirmar", "");
+            Assert.Equal(Hash("nueva"), Jugador.Filas("SELECT contrasena FROM Empleados WHERE id = 1")[0][0]);
         }
     }
 
