@@ -130,14 +130,17 @@ public class EstadisticasCaja : MonoBehaviour
                 string mdPagoNombres=DBScript.dataReader.GetString(0);
 
                 // Each part is parsed as "NAME (...|$AMOUNT)". Example: "Efectivo ( | $100),
-                // Tarjeta ( | $50)" gives EFECTIVO 100 and TARJETA 50.
+                // Tarjeta ( | $50)" gives EFECTIVO 100 and TARJETA 50. Every row of the sale holds the
+                // whole text, so each row adds its total's share of each part.
                 if(mdPagoNombres.Contains(","))         //si el medio de pago es mas de 1 (pago mixto)
                 {
                     string[] mdPagos=mdPagoNombres.Split(',');
+                    double sumaPartes=0;
+                    foreach(string mdPago in mdPagos) sumaPartes+=double.Parse(mdPago.Split('|')[1].Split(')')[0].Trim().Replace("$","").Trim());
                     foreach(string mdPago in mdPagos)
                     {
                         string mdPagoNombre=mdPago.Split('(')[0].Trim().ToUpper();
-                        double valorSplit=double.Parse(mdPago.Split('|')[1].Split(')')[0].Trim().Replace("$","").Trim());
+                        double valorSplit=double.Parse(mdPago.Split('|')[1].Split(')')[0].Trim().Replace("$","").Trim())*DBScript.dataReader.GetDouble(1)/sumaPartes;
                         
                         if(mediosDePago.ContainsKey(mdPagoNombre))
                         {

@@ -26,12 +26,13 @@ public class CajasTests
     static void Empleado(string nombre, string apellido, string comision) =>
         Jugador.Sql("INSERT INTO Empleados (nombre, apellido, puesto, 'venta historica', 'fecha de ingreso', dni, email, telefono, contrasena, comision) VALUES (@0, @1, 'Vendedor@', 0, '01/01/2026', '1', 'a@b.c', '1', '', @2)", nombre, apellido, comision);
 
-    /// <summary>Two sales in the open register: Ana's of two lines, Luis's paid in two parts.</summary>
+    /// <summary>Two sales in the open register: Ana's of two lines, Luis's of two lines paid in two parts.</summary>
     static void DosVentas()
     {
         Venta("A1", "Yerba", 5, 2, 1, "Ana Ruiz", "Efectivo (1)", "12/03/2026 - 10:00:00 AM");
         Venta("B2", "Azúcar", 3, 1, 0, "Ana Ruiz", "Efectivo (1)", "12/03/2026 - 10:00:00 AM");
-        Venta("A1", "Yerba", 5, 4, 0, "Luis Paz", "Efectivo (1 cuotas | $15), Tarjeta (3 cuotas | $5)", "12/03/2026 - 11:00:00 AM", "regalo");
+        for (int i = 0; i < 2; i++)
+            Venta("A1", "Yerba", 5, 2, 0, "Luis Paz", "Efectivo (1 cuotas | $15), Tarjeta (3 cuotas | $5)", "12/03/2026 - 11:00:00 AM", "regalo");
     }
 
     /// <summary>Assert.Contains on strings needs facades that the test project does not reference.</summary>
@@ -149,7 +150,7 @@ public class CajasTests
             var tablas = Jugador.Filas("SELECT name FROM sqlite_master WHERE name LIKE 'CAJA_CERRADA%'");
             Assert.Single(tablas);
             Assert.True(System.Text.RegularExpressions.Regex.IsMatch(tablas[0][0], @"^CAJA_CERRADA: 12/03/2026 - \d\d/\d\d/\d{4} - \d\d:\d\d:\d\d [AP]M$"), tablas[0][0]);
-            Assert.Equal("3", Jugador.Filas("SELECT COUNT(*) FROM \"" + tablas[0][0] + "\"")[0][0]);
+            Assert.Equal("4", Jugador.Filas("SELECT COUNT(*) FROM \"" + tablas[0][0] + "\"")[0][0]);
             Assert.Equal("0", Jugador.Filas("SELECT COUNT(*) FROM VentasDelDia")[0][0]);
             var registro = Jugador.Filas("SELECT persona, accion, objetivo, donde FROM Registros").Single();
             Assert.Equal(new[] { "", "Se cerró la caja", "'CAJA_ABIERTA: 12/03/2026'", "Cajas" }, registro);
@@ -175,7 +176,7 @@ public class CajasTests
             var salida = j.Ejecutar("click BotonOpciones", "click PanelNavegacion/BotonCerrarCaja", "click PanelAdvertenciaCierreCaja/BotonConfirmar");
             Ve("IndexOutOfRangeException", salida);
             Assert.False(salida.Contains("Inicio"), salida);
-            Assert.Equal("3", Jugador.Filas("SELECT COUNT(*) FROM VentasDelDia")[0][0]);
+            Assert.Equal("4", Jugador.Filas("SELECT COUNT(*) FROM VentasDelDia")[0][0]);
             Assert.Empty(Jugador.Filas("SELECT name FROM sqlite_master WHERE name LIKE 'CAJA_CERRADA%' UNION ALL SELECT id FROM Registros"));
         }
     }
