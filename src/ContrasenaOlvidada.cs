@@ -112,6 +112,8 @@ public class ContrasenaOlvidada : MonoBehaviour
         }
         else
         {
+            errorTxt.text = "No hay ningún empleado con ese email.";
+            errorTxt.color = Color.red;
             errorTxt.gameObject.SetActive(true);
         }
     }

@@ -332,6 +332,9 @@ public class InicioTests : IDisposable
             Ve("X-Tienda: Kiosco Ana", correo);
             Ve("<p>Hola Ana Paz</p>", correo);
             Ve("<tienda@example.invalid>", correo);
+            j.Ejecutar("type PanelContrasenaOlvidada/EmailIF nadie@kiosco.com", "click PanelContrasenaOlvidada/EnviarBtn");
+            Assert.Equal("No hay ningún empleado con ese email.", j.Texto("PanelContrasenaOlvidada/ErrorTxt"));
+            Assert.Equal(UnityEngine.Color.red, j.En("PanelContrasenaOlvidada/ErrorTxt").GetComponent<UnityEngine.UI.Text>().color);
             j.Ejecutar("click PanelContrasenaOlvidada/CerrarBtn");
             Assert.True(Activo(j, "PanelIniciarSesion"));
             Assert.False(Activo(j, "PanelContrasenaOlvidada"));
