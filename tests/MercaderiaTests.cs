@@ -143,12 +143,12 @@ public class MercaderiaTests
     }
 
     [Fact]
-    public void EditarRechazaElNombreDeOtroArticulo()
+    public void EditarRechazaElNombreDeOtroArticuloEnCualquierCaso()
     {
         using (var j = new Jugador("Mercaderia", Articulos(Yerba, Azucar)))
         {
             j.Ejecutar($"click {Lista}1/OpcionesBtn", "click Canvas/PanelOpcionesMercaderia/EditarBtn",
-                $"type {Campo(Editar, "Nombre")} Yerba", "click Canvas/PanelEditarMercaderia/ConfirmarBtn");
+                $"type {Campo(Editar, "Nombre")} yerba", "click Canvas/PanelEditarMercaderia/ConfirmarBtn");
             Assert.Equal("Error: Producto duplicado", j.Texto("Canvas/PanelError(Clone)/Titulo"));
             Assert.False(j.En(Editar).activeSelf);
             Assert.Equal(new[] { "Yerba", "Azúcar" }, Jugador.Filas("SELECT producto FROM Mercaderia ORDER BY id").Select(f => f[0]));

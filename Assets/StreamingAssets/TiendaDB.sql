@@ -35,12 +35,12 @@ CREATE TABLE IF NOT EXISTS Empleados (
 );
 
 -- Articles are looked up, edited and deleted by codigo; both codigo and producto are unique, and
--- OpcionesPorMercaderia reports the UNIQUE failure of an edit as a duplicate. Codes compare without
--- regard to case, so CreacionMercaderia's check finds a code already used in any case.
+-- OpcionesPorMercaderia reports the UNIQUE failure of an edit as a duplicate. Codes and names compare
+-- without regard to case, as CreacionMercaderia's check does, so an edit refuses what creation refuses.
 CREATE TABLE IF NOT EXISTS Mercaderia (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     codigo TEXT NOT NULL UNIQUE COLLATE NOCASE,
-    producto TEXT NOT NULL UNIQUE,
+    producto TEXT NOT NULL UNIQUE COLLATE NOCASE,
     "precio unitario" REAL DEFAULT 0,
     promocion REAL DEFAULT 0,
     stock INTEGER DEFAULT 0,
