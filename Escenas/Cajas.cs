@@ -3,7 +3,6 @@
 // panel with the register's closing and its log. The scripts sit on the object "Scripts"; the ones
 // that keep or close a connection of their own each have their own ConexionDB.
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using static Escenas.Construir;
 
@@ -152,19 +151,6 @@ namespace Escenas
             lectura.prefabRegistro = prefabRegistro;
             lectura.objetosAOcultar = new[] { panelCajas, panelNavegacion };
             lectura.objetosAMostrar = new[] { panelCajas };
-        }
-
-        /// <summary>One empty Text child for each name, in order (the children the scripts fill by index).</summary>
-        internal static void Textos(GameObject padre, params string[] nombres)
-        {
-            foreach (var nombre in nombres) Texto(nombre, padre);
-        }
-
-        internal static Button BotonConTexto(string nombre, GameObject padre, string etiqueta, UnityAction alClic = null, bool activo = true)
-        {
-            var boton = Boton(nombre, padre, alClic, activo);
-            Texto("Texto", boton.gameObject, etiqueta);
-            return boton;
         }
     }
 }

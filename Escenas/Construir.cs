@@ -60,5 +60,40 @@ namespace Escenas
         }
 
         public static Image Imagen(string nombre, GameObject padre, bool activo = true) => Con<Image>(nombre, padre, activo);
+
+        /// <summary>A button with its label as child 0.</summary>
+        public static Button BotonConTexto(string nombre, GameObject padre, string etiqueta, UnityAction alClic = null, bool activo = true)
+        {
+            var boton = Boton(nombre, padre, alClic, activo);
+            Texto("Texto", boton.gameObject, etiqueta);
+            return boton;
+        }
+
+        /// <summary>An inactive panel: 0 its background, then its title where given.</summary>
+        public static GameObject Panel(string nombre, GameObject padre, string titulo = null)
+        {
+            var panel = Objeto(nombre, padre, false);
+            Imagen("Fondo", panel);
+            if (titulo != null) Texto("Titulo", panel, titulo);
+            return panel;
+        }
+
+        /// <summary>One empty Text child for each name, in order (the children the scripts fill by index).</summary>
+        public static GameObject Textos(GameObject padre, params string[] nombres)
+        {
+            foreach (var nombre in nombres) Texto(nombre, padre);
+            return padre;
+        }
+
+        /// <summary>The duplicate error, for ErrorDuplicados: 1 title, 2 close, 3 message.</summary>
+        public static GameObject PanelError()
+        {
+            var prefab = Prefab("PanelError");
+            Imagen("Fondo", prefab);
+            Texto("Titulo", prefab);
+            Boton("BotonCerrar", prefab);
+            Texto("Mensaje", prefab);
+            return prefab;
+        }
     }
 }

@@ -50,8 +50,7 @@ namespace Escenas
             var contacto = Panel("PanelContactoEmpleado", canvas.gameObject);
             Texto("NombreCompleto", contacto);
             Boton("BotonVolver", contacto);
-            var datos = Objeto("Datos", contacto);
-            foreach (var dato in new[] { "FechaIngreso", "Dni", "Email", "Telefono" }) Texto(dato, datos);
+            Textos(Objeto("Datos", contacto), "FechaIngreso", "Dni", "Email", "Telefono");
 
             var crear = Objeto("PanelCrearEmpleado", canvas.gameObject, false);
             Texto("Titulo", crear, "Nuevo empleado");
@@ -143,15 +142,6 @@ namespace Escenas
             lectura.objetosAMostrar = new[] { principal };
         }
 
-        /// <summary>An inactive panel: its background, then its title where given.</summary>
-        static GameObject Panel(string nombre, GameObject padre, string titulo = null)
-        {
-            var panel = Objeto(nombre, padre, false);
-            Imagen("Fondo", panel);
-            if (titulo != null) Texto("Titulo", panel, titulo);
-            return panel;
-        }
-
         /// <summary>The employee form, one row per field in the order MostrarEmpleados reads the
         /// edit form: 0 name, 1 surname, 2 role, 3 email, 4 commission, 5 password, 6 DNI,
         /// 7 sales total, 8 join date, 9 phone; each row holds its control as child 0.</summary>
@@ -177,30 +167,12 @@ namespace Escenas
 
         static GameObject PrefabEmpleado()
         {
-            var prefab = Prefab("Empleado");
-            foreach (var texto in new[] { "Nombre", "Apellido", "Puesto", "VentaHistorica", "Comision" }) Texto(texto, prefab);
+            var prefab = Textos(Prefab("Empleado"), "Nombre", "Apellido", "Puesto", "VentaHistorica", "Comision");
             Boton("BotonInfo", prefab);
             return prefab;
         }
 
         /// <summary>A log line (0 when, 1 what), for LecturaDeRegistros.</summary>
-        static GameObject PrefabRegistro()
-        {
-            var prefab = Prefab("Registro");
-            Texto("Cuando", prefab);
-            Texto("Texto", prefab);
-            return prefab;
-        }
-
-        /// <summary>The duplicate error, for ErrorDuplicados: 1 title, 2 close, 3 message.</summary>
-        static GameObject PanelError()
-        {
-            var prefab = Prefab("PanelError");
-            Imagen("Fondo", prefab);
-            Texto("Titulo", prefab);
-            Boton("BotonCerrar", prefab);
-            Texto("Mensaje", prefab);
-            return prefab;
-        }
+        static GameObject PrefabRegistro() => Textos(Prefab("Registro"), "Cuando", "Texto");
     }
 }

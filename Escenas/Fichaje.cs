@@ -1,7 +1,6 @@
 // The scene "Fichaje": the sales register. The sale screen (scanning, the rows, the totals bar,
 // seller, payment and notes), the panels its scripts open, the scanned-row and log prefabs.
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using static Escenas.Construir;
 
@@ -28,15 +27,11 @@ namespace Escenas
             var escena = scripts.AddComponent<CambiarEscena>();
 
             // The scanned row: children 0..7 read by index, 8 its options button.
-            var fila = Prefab("ArticuloFichado");
-            foreach (var nombre in new[] { "Codigo", "Producto", "PrecioUnitario", "Cantidad", "Subtotal", "DescuentoUnitario", "DescuentoGlobal", "Total" })
-                Texto(nombre, fila);
-            BotonCon("OpcionesBtn", fila, "...");
+            var fila = Textos(Prefab("ArticuloFichado"), "Codigo", "Producto", "PrecioUnitario", "Cantidad", "Subtotal", "DescuentoUnitario", "DescuentoGlobal", "Total");
+            BotonConTexto("OpcionesBtn", fila, "...");
             var datosFila = fila.AddComponent<PrefabArticuloFichado>();
 
-            var registro = Prefab("Registro");
-            Texto("Cuando", registro);
-            Texto("Descripcion", registro);
+            var registro = Textos(Prefab("Registro"), "Cuando", "Descripcion");
 
             // The sale screen.
             var venta = Objeto("Venta");
@@ -54,16 +49,16 @@ namespace Escenas
             var cuotas = Campo("CuotasIF", venta);
             cuotas.gameObject.AddComponent<ValorMinimoInputfield>();
             var observaciones = Campo("ObservacionesIF", venta);
-            BotonCon("DescuentoGlobalBtn", venta, "Descuento global", global.MostrarPanelDescuentoGlobal);
-            BotonCon("CerrarVentaBtn", venta, "Cerrar venta", cierre.MostrarPanelConfirmacionVenta);
-            BotonCon("OpcionesBtn", venta, "Opciones", opciones.AbrirPanelOpcsGenerales);
-            BotonCon("RegistrosBtn", venta, "Registros", registros.LeerRegistros);
+            BotonConTexto("DescuentoGlobalBtn", venta, "Descuento global", global.MostrarPanelDescuentoGlobal);
+            BotonConTexto("CerrarVentaBtn", venta, "Cerrar venta", cierre.MostrarPanelConfirmacionVenta);
+            BotonConTexto("OpcionesBtn", venta, "Opciones", opciones.AbrirPanelOpcsGenerales);
+            BotonConTexto("RegistrosBtn", venta, "Registros", registros.LeerRegistros);
 
             // The row's options, found by name by DescuentoUnitario.
             var opcionesArt = Objeto("PanelOpcionesArtFichado", activo: false);
             Texto("Titulo", opcionesArt, "Opciones del artículo");
-            var descuentoArtBtn = BotonCon("DescuentoBtn", opcionesArt, "Descuento");
-            BotonCon("CerrarBtn", opcionesArt, "Cerrar", () => fichaje.CerrarPanel(opcionesArt));
+            var descuentoArtBtn = BotonConTexto("DescuentoBtn", opcionesArt, "Descuento");
+            BotonConTexto("CerrarBtn", opcionesArt, "Cerrar", () => fichaje.CerrarPanel(opcionesArt));
 
             var panelUnitario = Objeto("PanelDescuentoIndividual", activo: false);
             Texto("Titulo", panelUnitario, "Descuento por artículo");
@@ -74,8 +69,8 @@ namespace Escenas
             unitario.descuentoPorcentualIF = Campo("DescuentoPorcentualIF", panelUnitario);
             unitario.descuentoPorcentualIF.gameObject.AddComponent<ValorMaximoInputfield>();
             unitario.descuentoPorcentualTxt = Texto("DescuentoPorcentualTxt", panelUnitario);
-            unitario.aplicarDescuentoBtn = BotonCon("AplicarBtn", panelUnitario, "Aplicar");
-            BotonCon("CerrarBtn", panelUnitario, "Cerrar", unitario.CerrarPanelDescuento);
+            unitario.aplicarDescuentoBtn = BotonConTexto("AplicarBtn", panelUnitario, "Aplicar");
+            BotonConTexto("CerrarBtn", panelUnitario, "Cerrar", unitario.CerrarPanelDescuento);
 
             var panelGlobal = Objeto("PanelDescuentoGlobal", activo: false);
             Texto("Titulo", panelGlobal, "Descuento global");
@@ -86,28 +81,24 @@ namespace Escenas
             global.descuentoPorcentualIF = Campo("DescuentoPorcentualIF", panelGlobal);
             global.descuentoPorcentualIF.gameObject.AddComponent<ValorMaximoInputfield>();
             global.descuentoPorcentualTxt = Texto("DescuentoPorcentualTxt", panelGlobal);
-            global.aplicarDescuentoBtn = BotonCon("AplicarBtn", panelGlobal, "Aplicar");
-            BotonCon("CerrarBtn", panelGlobal, "Cerrar", global.CerrarPanelDescuentos);
+            global.aplicarDescuentoBtn = BotonConTexto("AplicarBtn", panelGlobal, "Aplicar");
+            BotonConTexto("CerrarBtn", panelGlobal, "Cerrar", global.CerrarPanelDescuentos);
 
             // Buttons 4, 5 and 6 are bound by OpcionesGeneralesFichaje by position.
-            var panelOpciones = Objeto("PanelOpcionesGenerales", activo: false);
-            Imagen("Fondo", panelOpciones);
-            Texto("Titulo", panelOpciones, "Opciones");
+            var panelOpciones = Panel("PanelOpcionesGenerales", null, "Opciones");
             Texto("Descripcion", panelOpciones, "Elegí una opción para esta venta.");
-            BotonCon("CerrarBtn", panelOpciones, "Cerrar", opciones.CerrarPanelOpcsGenerales);
-            BotonCon("MayoristaBtn", panelOpciones, "Mayorista");
-            BotonCon("CancelarVentaBtn", panelOpciones, "Cancelar venta");
-            BotonCon("InicioBtn", panelOpciones, "Ir a inicio");
+            BotonConTexto("CerrarBtn", panelOpciones, "Cerrar", opciones.CerrarPanelOpcsGenerales);
+            BotonConTexto("MayoristaBtn", panelOpciones, "Mayorista");
+            BotonConTexto("CancelarVentaBtn", panelOpciones, "Cancelar venta");
+            BotonConTexto("InicioBtn", panelOpciones, "Ir a inicio");
 
             // Child 5 is the close button that SeleccionDeMayorista binds.
-            var panelMayorista = Objeto("PanelSeleccionMayorista", activo: false);
-            Imagen("Fondo", panelMayorista);
-            Texto("Titulo", panelMayorista, "Mayorista");
+            var panelMayorista = Panel("PanelSeleccionMayorista", null, "Mayorista");
             Texto("Descripcion", panelMayorista, "Elegí el mayorista de esta venta.");
             var mayoristas = Desplegable("MayoristasDropdown", panelMayorista);
             mayoristas.onValueChanged.AddPersistentListener(mayorista.CondicionAplicarMayoristaBtn);
-            var seleccionarBtn = BotonCon("SeleccionarBtn", panelMayorista, "Seleccionar");
-            BotonCon("CerrarBtn", panelMayorista, "Cerrar");
+            var seleccionarBtn = BotonConTexto("SeleccionarBtn", panelMayorista, "Seleccionar");
+            BotonConTexto("CerrarBtn", panelMayorista, "Cerrar");
 
             // Children 4 and 5: the buttons that CancelacionVenta and CierreDeVenta bind.
             var panelCancelar = PanelConfirmacion("PanelCancelarVenta", "Cancelar venta", "¿Cancelar la venta? No se guardará nada.", "Sí, cancelar");
@@ -127,20 +118,20 @@ namespace Escenas
                 cuotasMultiples[i] = Campo(cuotaNombres[i], panelMultiples);
                 cuotasMultiples[i].gameObject.AddComponent<ValorMinimoInputfield>();
             }
-            multiples.aceptarBtn = BotonCon("AceptarBtn", panelMultiples, "Aceptar");
-            multiples.cerrarPanelBtn = BotonCon("CerrarBtn", panelMultiples, "Cerrar");
+            multiples.aceptarBtn = BotonConTexto("AceptarBtn", panelMultiples, "Aceptar");
+            multiples.cerrarPanelBtn = BotonConTexto("CerrarBtn", panelMultiples, "Cerrar");
 
             var panelAdvertencia = Objeto("PanelAdvertencia", activo: false);
             var advertencia = panelAdvertencia.AddComponent<PanelAdvertencia>();
             advertencia.tituloPanel = Texto("Titulo", panelAdvertencia);
             advertencia.descripcionPanel = Texto("Descripcion", panelAdvertencia);
-            advertencia.cerrarPanelBtn = BotonCon("CerrarBtn", panelAdvertencia, "Cerrar");
+            advertencia.cerrarPanelBtn = BotonConTexto("CerrarBtn", panelAdvertencia, "Cerrar");
 
             // The register's logs, shown in place of the sale.
             var registrosEscena = Objeto("RegistrosCaja", activo: false);
             Texto("Titulo", registrosEscena, "Registros de la caja");
             var registrosLista = Objeto("Registros", registrosEscena);
-            BotonCon("CerrarBtn", registrosEscena, "Volver", registros.CerrarRegistros);
+            BotonConTexto("CerrarBtn", registrosEscena, "Volver", registros.CerrarRegistros);
 
             fichaje.DBScript = db;
             fichaje.CalculosTotalesScript = calculos;
@@ -233,13 +224,6 @@ namespace Escenas
             registros.objetosAMostrar = new[] { venta };
         }
 
-        static Button BotonCon(string nombre, GameObject padre, string etiqueta, UnityAction alClic = null)
-        {
-            var boton = Boton(nombre, padre, alClic);
-            Texto("Texto", boton.gameObject, etiqueta);
-            return boton;
-        }
-
         /// <summary>A confirmation panel: 0 background, 1 icon, 2 title, 3 message, 4 the button
         /// that goes ahead, 5 the one that goes back (both bound by the scripts).</summary>
         static GameObject PanelConfirmacion(string nombre, string titulo, string mensaje, string aceptar)
@@ -249,8 +233,8 @@ namespace Escenas
             Imagen("Icono", panel);
             Texto("Titulo", panel, titulo);
             Texto("Descripcion", panel, mensaje);
-            BotonCon("ConfirmarBtn", panel, aceptar);
-            BotonCon("VolverBtn", panel, "Volver");
+            BotonConTexto("ConfirmarBtn", panel, aceptar);
+            BotonConTexto("VolverBtn", panel, "Volver");
             return panel;
         }
     }

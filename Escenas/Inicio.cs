@@ -82,16 +82,16 @@ namespace Escenas
             menu.mdPagoBtn = botones["MediosDePago"];
             menu.mayoristasBtn = botones["Mayoristas"];
             menu.opcionesBtn = botones["OpcionesBtn"];
-            Etiquetado("SalirBtn", frontal, "Salir", cerrar.VerificarCerrarPrograma);
-            Etiquetado("WebBtn", frontal, "Sitio web", web.IrPaginaWeb);
-            Etiquetado("ContactoBtn", frontal, "Contacto", contacto.MostrarContacto);
+            BotonConTexto("SalirBtn", frontal, "Salir", cerrar.VerificarCerrarPrograma);
+            BotonConTexto("WebBtn", frontal, "Sitio web", web.IrPaginaWeb);
+            BotonConTexto("ContactoBtn", frontal, "Contacto", contacto.MostrarContacto);
             var redes = Objeto("Contacto", frontal);
             contacto.contactoAnimator = redes.AddComponent<Animator>();
             Texto("Redes", redes, "Seguinos en nuestras redes sociales");
             var icono = Boton("CampanaBtn", frontal, activo: false);
             Imagen("Icono", icono.gameObject);
             var fondoCampana = Objeto("FondoCampana", frontal, false);
-            Etiquetado("CerrarBtn", fondoCampana, "Ocultar", campana.OcultarCampana);
+            BotonConTexto("CerrarBtn", fondoCampana, "Ocultar", campana.OcultarCampana);
             var contenedor = Objeto("Notificaciones", fondoCampana);
             Texto("Titulo", contenedor, "Notificaciones");
             var notificacion = Prefab("Notificacion");
@@ -113,7 +113,7 @@ namespace Escenas
             temporizador.tiempoRestanteText = Texto("TiempoRestante", aviso);
             estados.comprarLicenciaBtn = Boton("ComprarLicenciaBtn", aviso);
             estados.msgBotonLicenciaTxt = Texto("Texto", estados.comprarLicenciaBtn.gameObject);
-            estados.activarLicenciaBtn = Etiquetado("ActivarLicenciaBtn", aviso, "ACTIVAR LICENCIA");
+            estados.activarLicenciaBtn = BotonConTexto("ActivarLicenciaBtn", aviso, "ACTIVAR LICENCIA");
             estados.avisoLicencia = aviso;
             estados.ActivacionLicenciaScript = activacion;
             estados.TemporizadorLicenciaScript = temporizador;
@@ -124,10 +124,10 @@ namespace Escenas
             var formulario = Objeto("FormularioActivacion", null, false);
             Texto("Titulo", formulario, "Ingresá tu clave de licencia");
             activacion.licenciasIFs = new[] { Campo("Licencia1", formulario), Campo("Licencia2", formulario), Campo("Licencia3", formulario), Campo("Licencia4", formulario) };
-            activacion.pegarLicenciaBtn = Etiquetado("PegarBtn", formulario, "Pegar");
-            activacion.activarLicenciaBtn = Etiquetado("ActivarBtn", formulario, "Activar");
+            activacion.pegarLicenciaBtn = BotonConTexto("PegarBtn", formulario, "Pegar");
+            activacion.activarLicenciaBtn = BotonConTexto("ActivarBtn", formulario, "Activar");
             activacion.activarLicenciaBtn.interactable = false;
-            activacion.cerrarPanelBtn = Etiquetado("CerrarBtn", formulario, "Cerrar");
+            activacion.cerrarPanelBtn = BotonConTexto("CerrarBtn", formulario, "Cerrar");
             activacion.debuggerTxt = Texto("Mensaje", formulario);
             activacion.formularioActivacionContainer = formulario;
             activacion.avisoLicenciaPanel = aviso;
@@ -143,9 +143,9 @@ namespace Escenas
             var ojo = Boton("OjoBtn", panelLogin, login.ToggleMostrarContrasena);
             sprites.ojoContrasena = Imagen("Icono", ojo.gameObject);
             sprites.ojoContrasena.sprite = new Sprite("icono-mostrarContrasena-blanco");
-            login.iniciarSesionBtn = Etiquetado("IniciarSesionBtn", panelLogin, "Ingresar");
-            login.cerrarPanelBtn = Etiquetado("CerrarBtn", panelLogin, "Cerrar");
-            login.contrasenaOlvidadaBtn = Etiquetado("ContrasenaOlvidadaBtn", panelLogin, "¿Olvidaste tu contraseña?");
+            login.iniciarSesionBtn = BotonConTexto("IniciarSesionBtn", panelLogin, "Ingresar");
+            login.cerrarPanelBtn = BotonConTexto("CerrarBtn", panelLogin, "Cerrar");
+            login.contrasenaOlvidadaBtn = BotonConTexto("ContrasenaOlvidadaBtn", panelLogin, "¿Olvidaste tu contraseña?");
             login.errorMsg = Texto("ErrorMsg", panelLogin, "", false);
             login.selectables = new List<Selectable> { login.emailIF, login.contrasenaIF, login.iniciarSesionBtn };
             login.panelFrontal = frontal;
@@ -163,16 +163,16 @@ namespace Escenas
 
             var panelOlvidada = Objeto("PanelContrasenaOlvidada", null, false);
             Texto("Titulo", panelOlvidada, "Recuperar contraseña");
-            Etiquetado("CerrarBtn", panelOlvidada, "Cerrar");
+            BotonConTexto("CerrarBtn", panelOlvidada, "Cerrar");
             olvidada.emailEmpleadoIF = Campo("EmailIF", panelOlvidada);
-            olvidada.enviarMailBtn = Etiquetado("EnviarBtn", panelOlvidada, "Enviar");
+            olvidada.enviarMailBtn = BotonConTexto("EnviarBtn", panelOlvidada, "Enviar");
             olvidada.errorTxt = Texto("ErrorTxt", panelOlvidada, "No hay ningún empleado con ese email.", false);
             olvidada.panelContrasenaOlvidada = panelOlvidada;
 
             // Store options and the panel that explains each one.
             var panelOpciones = Objeto("PanelOpciones", null, false);
             Texto("Titulo", panelOpciones, "Opciones de la tienda");
-            Etiquetado("CerrarBtn", panelOpciones, "Cerrar", sesion.VaciarDataSesionIniciada);
+            BotonConTexto("CerrarBtn", panelOpciones, "Cerrar", sesion.VaciarDataSesionIniciada);
             Toggle Modo(string nombre, string etiqueta)
             {
                 var t = Conmutador(nombre, panelOpciones);
@@ -180,20 +180,20 @@ namespace Escenas
                 return t;
             }
             opciones.modoSeguridadToggle = Modo("ModoSeguroToggle", "Modo seguro");
-            info.seguridadInfoBtn = Etiquetado("SeguridadInfoBtn", panelOpciones, "?");
+            info.seguridadInfoBtn = BotonConTexto("SeguridadInfoBtn", panelOpciones, "?");
             opciones.modoNocturnoToggle = Modo("ModoNocturnoToggle", "Modo nocturno");
-            info.nocturnoInfoBtn = Etiquetado("NocturnoInfoBtn", panelOpciones, "?");
+            info.nocturnoInfoBtn = BotonConTexto("NocturnoInfoBtn", panelOpciones, "?");
             opciones.modoRedondeoToggle = Modo("ModoRedondeoToggle", "Redondear precios");
-            info.redondeoInfoBtn = Etiquetado("RedondeoInfoBtn", panelOpciones, "?");
+            info.redondeoInfoBtn = BotonConTexto("RedondeoInfoBtn", panelOpciones, "?");
             opciones.modoDolarizacionToggle = Modo("ModoDolarizacionToggle", "Dolarización");
-            info.dolarizacionInfoBtn = Etiquetado("DolarizacionInfoBtn", panelOpciones, "?");
+            info.dolarizacionInfoBtn = BotonConTexto("DolarizacionInfoBtn", panelOpciones, "?");
             opciones.valorDolarizacionIF = Campo("ValorDolarIF", panelOpciones);
             opciones.modoComisionToggle = Modo("ModoComisionToggle", "Comisión equitativa");
-            info.comisionInfoBtn = Etiquetado("ComisionInfoBtn", panelOpciones, "?");
+            info.comisionInfoBtn = BotonConTexto("ComisionInfoBtn", panelOpciones, "?");
             opciones.valorComisionIF = Campo("ValorComisionIF", panelOpciones);
             opciones.modoVentanaToggle = Modo("ModoVentanaToggle", "Modo ventana");
-            info.ventanaInfoBtn = Etiquetado("VentanaInfoBtn", panelOpciones, "?");
-            opciones.aceptarOpcionesBtn = Etiquetado("AceptarBtn", panelOpciones, "Aceptar");
+            info.ventanaInfoBtn = BotonConTexto("VentanaInfoBtn", panelOpciones, "?");
+            opciones.aceptarOpcionesBtn = BotonConTexto("AceptarBtn", panelOpciones, "Aceptar");
             opciones.panelOpcionesTienda = panelOpciones;
             opciones.panelActivacionLicencia = aviso;
             opciones.InicioDeSesionScript = login;
@@ -202,10 +202,10 @@ namespace Escenas
             opciones.CreacionDeRegistrosScript = registros;
 
             var panelInfo = Objeto("PanelInformacion", null, false);
-            info.cerrarPanelBtn = Etiquetado("CerrarBtn", panelInfo, "Cerrar");
+            info.cerrarPanelBtn = BotonConTexto("CerrarBtn", panelInfo, "Cerrar");
             Texto("Titulo", panelInfo);
             Texto("Informacion", panelInfo);
-            info.entendidoBtn = Etiquetado("EntendidoBtn", panelInfo, "Entendido");
+            info.entendidoBtn = BotonConTexto("EntendidoBtn", panelInfo, "Entendido");
             info.panelInformacionOpcion = panelInfo;
             info.OpcionesTiendaScript = opciones;
 
@@ -214,30 +214,22 @@ namespace Escenas
             Texto("Titulo", avisoCaja, "Caja abierta");
             Texto("Mensaje", avisoCaja, "Hay ventas del día en la caja abierta.");
             Texto("Consejo", avisoCaja, "Cerrá la caja antes de salir para no perder el cierre.");
-            Etiquetado("CerrarBtn", avisoCaja, "Volver");
+            BotonConTexto("CerrarBtn", avisoCaja, "Volver");
             Imagen("Icono", avisoCaja);
-            Etiquetado("SalirBtn", avisoCaja, "Salir igual");
+            BotonConTexto("SalirBtn", avisoCaja, "Salir igual");
             cerrar.avisoCajaAbiertaPanel = avisoCaja;
             cerrar.objetosAOcultar = new[] { frontal };
 
             // Licence test presets.
             var panelTester = Objeto("PanelTester");
             tester.EstadosLicenciaScript = estados;
-            Etiquetado("GratuitaIniciadaBtn", panelTester, "Prueba iniciada", tester.ProbarEstadoLicenciaGratuitaIniciada);
-            Etiquetado("GratuitaVencidaBtn", panelTester, "Prueba vencida", tester.ProbarEstadoLicenciaGratuitaVencida);
-            Etiquetado("PremiumIniciadaBtn", panelTester, "Licencia iniciada", tester.ProbarEstadoLicenciaPremiumIniciada);
-            Etiquetado("PremiumPorVencerBtn", panelTester, "Licencia por vencer", tester.ProbarEstadoLicenciaPremiumPorVencer);
-            Etiquetado("PremiumVencidaBtn", panelTester, "Licencia vencida", tester.ProbarEstadoLicenciaPremiumVencida);
-            Etiquetado("ConsultarFechasBtn", panelTester, "Consultar fechas", tester.ConsultarFechas);
-            Etiquetado("LimpiarFechasBtn", panelTester, "Limpiar fechas", tester.LimpiarFechas);
-        }
-
-        /// <summary>A button with a label, and its persistent call where it has one.</summary>
-        static Button Etiquetado(string nombre, GameObject padre, string etiqueta, UnityEngine.Events.UnityAction alClic = null)
-        {
-            var b = Boton(nombre, padre, alClic);
-            Texto("Texto", b.gameObject, etiqueta);
-            return b;
+            BotonConTexto("GratuitaIniciadaBtn", panelTester, "Prueba iniciada", tester.ProbarEstadoLicenciaGratuitaIniciada);
+            BotonConTexto("GratuitaVencidaBtn", panelTester, "Prueba vencida", tester.ProbarEstadoLicenciaGratuitaVencida);
+            BotonConTexto("PremiumIniciadaBtn", panelTester, "Licencia iniciada", tester.ProbarEstadoLicenciaPremiumIniciada);
+            BotonConTexto("PremiumPorVencerBtn", panelTester, "Licencia por vencer", tester.ProbarEstadoLicenciaPremiumPorVencer);
+            BotonConTexto("PremiumVencidaBtn", panelTester, "Licencia vencida", tester.ProbarEstadoLicenciaPremiumVencida);
+            BotonConTexto("ConsultarFechasBtn", panelTester, "Consultar fechas", tester.ConsultarFechas);
+            BotonConTexto("LimpiarFechasBtn", panelTester, "Limpiar fechas", tester.LimpiarFechas);
         }
     }
 }

@@ -145,13 +145,6 @@ namespace Escenas
             return panel;
         }
 
-        static Button BotonConTexto(string nombre, GameObject padre, string etiqueta, UnityAction alClic = null)
-        {
-            var boton = Boton(nombre, padre, alClic);
-            Texto("Texto", boton.gameObject, etiqueta);
-            return boton;
-        }
-
         /// <summary>A hidden-text password field with its eye button, which has its own visibility
         /// and sprite scripts.</summary>
         static InputField Contrasena(GameObject panel, UnityAction alternar, out VisibilidadContrasena visibilidad, out CambioSpriteContrasena cambioSprite, out Image ojo)

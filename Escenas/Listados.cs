@@ -77,9 +77,7 @@ namespace Escenas
         {
             var panel = Panel("PanelRegistros", canvas, titulo);
             BotonConTexto("CerrarBtn", panel, "Cerrar", lectura.CerrarRegistros);
-            var registro = Prefab("Registro");
-            Texto("Cuando", registro);
-            Texto("Descripcion", registro);
+            var registro = Textos(Prefab("Registro"), "Cuando", "Descripcion");
             lectura.DBScript = db;
             lectura.registroEscenaContainer = panel;
             lectura.registrosContainer = Objeto("Contenido", panel);
@@ -108,22 +106,6 @@ namespace Escenas
             if (validar != null) campo.onValueChanged.AddPersistentListener(validar);
             Texto("Etiqueta", grupo, etiqueta);
             return campo;
-        }
-
-        /// <summary>An inactive panel: 0 its background, 1 its title.</summary>
-        internal static GameObject Panel(string nombre, GameObject padre, string titulo)
-        {
-            var panel = Objeto(nombre, padre, false);
-            Imagen("Fondo", panel);
-            Texto("Titulo", panel, titulo);
-            return panel;
-        }
-
-        internal static Button BotonConTexto(string nombre, GameObject padre, string etiqueta, UnityAction alClic = null)
-        {
-            var boton = Boton(nombre, padre, alClic);
-            Texto("Etiqueta", boton.gameObject, etiqueta);
-            return boton;
         }
     }
 }

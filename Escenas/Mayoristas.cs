@@ -47,8 +47,7 @@ namespace Escenas
             // Contact card: 2 close, 3 the data (0 name, 1 email, 2 phone, 3 address).
             var contacto = Panel("PanelContactoMayorista", canvas.gameObject, "Contacto");
             Boton("BotonCerrar", contacto);
-            var datos = Objeto("Datos", contacto);
-            foreach (var dato in new[] { "Nombre", "Email", "Telefono", "Domicilio" }) Texto(dato, datos);
+            Textos(Objeto("Datos", contacto), "Nombre", "Email", "Telefono", "Domicilio");
 
             // Create form: 2 close, 3 the fields, 5 save.
             var crear = Panel("PanelCrearMayorista", canvas.gameObject, "Nuevo mayorista");
@@ -120,10 +119,10 @@ namespace Escenas
             opcionesMayorista.panelEditarMayorista = editar;
             opcionesMayorista.confirmarEdicionBtn = confirmarEdicion;
             opcionesMayorista.panelContactoMayorista = contacto;
-            opcionesMayorista.prefabFilaCaja = Textos("Fila", "Codigo", "Producto", "PrecioUnitario", "Cantidad", "Subtotal", "DescuentoUnitario", "DescuentoGlobal", "Total");
-            opcionesMayorista.prefabFooterCaja = Textos("Detalles", "Vendedor", "MedioDePago", "Observaciones", "Fecha");
+            opcionesMayorista.prefabFilaCaja = Textos(Prefab("Fila"), "Codigo", "Producto", "PrecioUnitario", "Cantidad", "Subtotal", "DescuentoUnitario", "DescuentoGlobal", "Total");
+            opcionesMayorista.prefabFooterCaja = Textos(Prefab("Detalles"), "Vendedor", "MedioDePago", "Observaciones", "Fecha");
             Boton("BotonTotales", opcionesMayorista.prefabFooterCaja);
-            opcionesMayorista.prefabCalculosCaja = Textos("Calculos", "Unidades", "Subtotal", "DescuentosUnitarios", "DescuentosGlobales", "Total");
+            opcionesMayorista.prefabCalculosCaja = Textos(Prefab("Calculos"), "Unidades", "Subtotal", "DescuentosUnitarios", "DescuentosGlobales", "Total");
             Boton("BotonDetalles", opcionesMayorista.prefabCalculosCaja);
             opcionesMayorista.prefabCalculosCaja.SetActive(false); // the details show first; the buttons swap them
             opcionesMayorista.detallesCajaContainer = detalles;
@@ -142,18 +141,9 @@ namespace Escenas
             lectura.DBScript = db;
             lectura.registroEscenaContainer = vistaRegistros;
             lectura.registrosContainer = listaRegistros;
-            lectura.prefabRegistro = Textos("Registro", "Cuando", "Texto");
+            lectura.prefabRegistro = Textos(Prefab("Registro"), "Cuando", "Texto");
             lectura.objetosAOcultar = new[] { principal, opcionesGenerales };
             lectura.objetosAMostrar = new[] { principal };
-        }
-
-        /// <summary>An inactive panel: its background, then its title.</summary>
-        static GameObject Panel(string nombre, GameObject padre, string titulo)
-        {
-            var panel = Objeto(nombre, padre, false);
-            Imagen("Fondo", panel);
-            Texto("Titulo", panel, titulo);
-            return panel;
         }
 
         /// <summary>The customer form, one row per field in the order OpcionesMayorista reads the
@@ -168,32 +158,13 @@ namespace Escenas
             return campos;
         }
 
-        /// <summary>A prefab of Text children.</summary>
-        static GameObject Textos(string nombre, params string[] textos)
-        {
-            var prefab = Prefab(nombre);
-            foreach (var texto in textos) Texto(texto, prefab);
-            return prefab;
-        }
-
         /// <summary>A list row: 0 name, 1 discount, 2 registration, 3 last sale, 4 sales total,
         /// 5 the options button, 6 email, 7 phone, 8 address.</summary>
         static GameObject PrefabMayorista()
         {
-            var prefab = Textos("Mayorista", "Nombre", "Descuento", "Registro", "UltimaVenta", "VentaTotal");
+            var prefab = Textos(Prefab("Mayorista"), "Nombre", "Descuento", "Registro", "UltimaVenta", "VentaTotal");
             Boton("BotonOpciones", prefab);
-            foreach (var texto in new[] { "Email", "Telefono", "Domicilio" }) Texto(texto, prefab);
-            return prefab;
-        }
-
-        /// <summary>The duplicate error, for ErrorDuplicados: 1 title, 2 close, 3 message.</summary>
-        static GameObject PanelError()
-        {
-            var prefab = Prefab("PanelError");
-            Imagen("Fondo", prefab);
-            Texto("Titulo", prefab);
-            Boton("BotonCerrar", prefab);
-            Texto("Mensaje", prefab);
+            Textos(prefab, "Email", "Telefono", "Domicilio");
             return prefab;
         }
     }
