@@ -166,7 +166,7 @@ namespace Escenas
             BotonConTexto("CerrarBtn", panelOlvidada, "Cerrar");
             olvidada.emailEmpleadoIF = Campo("EmailIF", panelOlvidada);
             olvidada.enviarMailBtn = BotonConTexto("EnviarBtn", panelOlvidada, "Enviar");
-            olvidada.errorTxt = Texto("ErrorTxt", panelOlvidada, "No hay ningún empleado con ese email.", false);
+            olvidada.errorTxt = Texto("ErrorTxt", panelOlvidada, activo: false); // ContrasenaOlvidada sets its text and colour
             olvidada.panelContrasenaOlvidada = panelOlvidada;
 
             // Store options and the panel that explains each one.
