@@ -43,7 +43,6 @@ public class FichajeTests
     static string Totales(Jugador j) =>
         string.Join(" ", new[] { "Unidades", "Subtotal", "DescuentosUnitarios", "DescuentosGlobales", "Total" }.Select(n => j.Texto("Venta/Totales/" + n)));
 
-    static string Campo(Jugador j, string ruta) => j.En(ruta).GetComponent<InputField>().text;
 
     /// <summary>Assert.Contains on strings needs facades this build lacks.</summary>
 
@@ -55,13 +54,13 @@ public class FichajeTests
         using (var j = Venta())
         {
             j.Ejecutar("type Venta/CodigoIF 111", "type Venta/CantidadIF 0");
-            Assert.Equal("1", Campo(j, "Venta/CantidadIF"));
+            Assert.Equal("1", j.Campo("Venta/CantidadIF"));
             j.Ejecutar("type Venta/CantidadIF 3", "type Venta/CodigoIF 222");
 
             Assert.Equal("111 Yerba 150.00 1 150.00 0.00 0.00 150.00", Fila(j, 0));
             Assert.Equal("222 Azúcar 50.50 3 151.50 0.00 0.00 151.50", Fila(j, 1));
             Assert.Equal("4 301.50 0.00 0.00 301.50", Totales(j));
-            Assert.Equal("1", Campo(j, "Venta/CantidadIF"));
+            Assert.Equal("1", j.Campo("Venta/CantidadIF"));
 
             PlayerPrefs.SetInt("MODO_REDONDEO_ESTADO", 1);
             j.Ejecutar("type Venta/CodigoIF 333");
@@ -89,7 +88,7 @@ public class FichajeTests
             Assert.Equal("$150.00", j.Texto("PanelDescuentoIndividual/SubtotalActual"));
 
             j.Ejecutar("type PanelDescuentoIndividual/DescuentoNumeroIF 10", "type PanelDescuentoIndividual/DescuentoPorcentualIF 150");
-            Assert.Equal("100", Campo(j, "PanelDescuentoIndividual/DescuentoPorcentualIF"));
+            Assert.Equal("100", j.Campo("PanelDescuentoIndividual/DescuentoPorcentualIF"));
             Assert.Equal("140.00 0.00", j.Texto("PanelDescuentoIndividual/DescuentoPesoTxt") + " " + j.Texto("PanelDescuentoIndividual/DescuentoPorcentualTxt"));
 
             j.Ejecutar("type PanelDescuentoIndividual/DescuentoPorcentualIF 20", "click PanelDescuentoIndividual/AplicarBtn");
@@ -135,11 +134,11 @@ public class FichajeTests
             j.Ejecutar("choose PanelSeleccionMayorista/MayoristasDropdown 2", "click PanelSeleccionMayorista/SeleccionarBtn", "type Venta/CodigoIF 222");
             Assert.Equal("222 Azúcar 50.50 1 50.50 0.00 5.05 45.45", Fila(j, 2));
             Assert.Equal("3 251.00 0.00 25.10 225.90", Totales(j));
-            Assert.Equal("MAYORISTA: Acme (-10.00%)", Campo(j, "Venta/ObservacionesIF"));
+            Assert.Equal("MAYORISTA: Acme (-10.00%)", j.Campo("Venta/ObservacionesIF"));
 
             j.Ejecutar("click Venta/OpcionesBtn", "click PanelOpcionesGenerales/MayoristaBtn", "choose PanelSeleccionMayorista/MayoristasDropdown 1", "click PanelSeleccionMayorista/SeleccionarBtn");
             Assert.Equal("3 251.00 0.00 0.00 251.00", Totales(j));
-            Assert.Equal("", Campo(j, "Venta/ObservacionesIF"));
+            Assert.Equal("", j.Campo("Venta/ObservacionesIF"));
         }
     }
 

@@ -295,7 +295,7 @@ public class InicioTests : IDisposable
             Assert.False(Activo(j, "PanelFrontal"));
             Assert.False(Activo(j, "AvisoLicencia"));
             j.Ejecutar("type FormularioActivacion/Licencia1 ab-c!d9");
-            Assert.Equal("abcd", j.En("FormularioActivacion/Licencia1").GetComponent<InputField>().text);
+            Assert.Equal("abcd", j.Campo("FormularioActivacion/Licencia1"));
             Assert.Same(j.En("FormularioActivacion/Licencia2"), EventSystem.current.selected);
             Assert.False(Clicable(j, "FormularioActivacion/ActivarBtn"));
             j.Ejecutar("clipboard 1111-2222", "click FormularioActivacion/PegarBtn");

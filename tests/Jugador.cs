@@ -60,6 +60,9 @@ public sealed class Jugador : IDisposable
 
     public string Texto(string ruta) => En(ruta).GetComponent<Text>().text;
 
+    /// <summary>What an InputField holds.</summary>
+    public string Campo(string ruta) => En(ruta).GetComponent<InputField>().text;
+
     public static string BaseDeDatos => Path.Combine(Application.persistentDataPath, "TiendaDB.db");
 
     /// <summary>Runs SQL on the program's database (made from the schema when missing), with

@@ -1,7 +1,6 @@
 using static Jugador;
 using System;
 using System.Linq;
-using UnityEngine.UI;
 using Xunit;
 
 public class MayoristasTests
@@ -142,7 +141,7 @@ public class MayoristasTests
         {
             Opcion(j, 0, "BotonEditar");
             Assert.Equal(new[] { "Kiosco Sol", "kiosco@mail.com", "3415550000", "Córdoba 1234", "10.00%", "01/03/2026" },
-                Enumerable.Range(0, 6).Select(i => j.En(Editar + "Campos/" + i + "/0").GetComponent<InputField>().text));
+                Enumerable.Range(0, 6).Select(i => j.Campo(Editar + "Campos/" + i + "/0")));
             Tipear(j, Editar, "Domicilio=");
             Assert.False(Clicable(j, Editar + "BotonConfirmar"));
             Tipear(j, Editar, "Domicilio=Mitre 50", "Nombre=Kiosco Luna", "Descuento=15.00%");

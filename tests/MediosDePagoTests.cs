@@ -2,7 +2,6 @@ using static Jugador;
 using System;
 using static System.StringComparison;
 using System.Linq;
-using UnityEngine.UI;
 using Xunit;
 
 public class MediosDePagoTests
@@ -44,7 +43,7 @@ public class MediosDePagoTests
         {
             j.Ejecutar("click Canvas/OpcionesBtn", "click Canvas/PanelOpcionesGenerales/CrearBtn", $"type {Crear}Detalles/DetallesIF -",
                 "click Canvas/PanelCrearMedio/CerrarBtn", "click Canvas/OpcionesBtn", "click Canvas/PanelOpcionesGenerales/CrearBtn");
-            Assert.Equal("", j.En($"{Crear}Detalles/DetallesIF").GetComponent<InputField>().text);
+            Assert.Equal("", j.Campo($"{Crear}Detalles/DetallesIF"));
             Assert.False(Clicable(j, "Canvas/PanelCrearMedio/CrearBtn"));
             j.Ejecutar($"type {Crear}Nombre/NombreIF Transferencia", $"choose {Crear}Estado/EstadoDropdown 1", $"choose {Crear}Cuotas/CuotasDropdown 1",
                 "click Canvas/PanelCrearMedio/CrearBtn");

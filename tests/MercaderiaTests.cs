@@ -43,7 +43,7 @@ public class MercaderiaTests
         {
             j.Ejecutar("click Canvas/OpcionesBtn", "click Canvas/PanelOpcionesGenerales/CrearBtn", $"type {Campo(Crear, "Codigo")} C300", $"type {Campo(Crear, "Nombre")} yerba",
                 "click Canvas/PanelCrearMercaderia/CerrarBtn", "click Canvas/OpcionesBtn", "click Canvas/PanelOpcionesGenerales/CrearBtn");
-            Assert.Equal(new[] { "", "" }, new[] { "Codigo", "Nombre" }.Select(c => j.En(Campo(Crear, c)).GetComponent<UnityEngine.UI.InputField>().text));
+            Assert.Equal(new[] { "", "" }, new[] { "Codigo", "Nombre" }.Select(c => j.Campo(Campo(Crear, c))));
             j.Ejecutar($"type {Campo(Crear, "Codigo")} P1", $"type {Campo(Crear, "Nombre")} Pan", $"type {Campo(Crear, "Precio")} 2.5");
             Assert.Contains(Boton("PanelCrearMercaderia", "Crear") + "(not clickable)", j.Pantalla(), Ordinal);
             j.Ejecutar($"type {Campo(Crear, "Stock")} 4", "click Canvas/PanelCrearMercaderia/CrearBtn");
@@ -64,7 +64,7 @@ public class MercaderiaTests
         {
             j.Ejecutar($"click {Lista}0/OpcionesBtn", "click Canvas/PanelOpcionesMercaderia/EditarBtn");
             Assert.Equal(new[] { "ABC1", "Yerba", "1500.50", "20", "10", "3", "Taragüi", "Distri SA", "01/02/2026" },
-                Campos.Select(c => j.En(Campo(Editar, c)).GetComponent<UnityEngine.UI.InputField>().text));
+                Campos.Select(c => j.Campo(Campo(Editar, c))));
             j.Ejecutar($"type {Campo(Editar, "Stock")} ");
             Assert.Contains(Boton("PanelEditarMercaderia", "Confirmar") + "(not clickable)", j.Pantalla(), Ordinal);
             j.Ejecutar($"type {Campo(Editar, "Stock")} 7", $"type {Campo(Editar, "Codigo")} XYZ9", $"type {Campo(Editar, "Nombre")} Yerba Mate",
@@ -169,7 +169,7 @@ public class MercaderiaTests
                 if (panel == Editar) j.Ejecutar("click Canvas/PanelCrearMercaderia/CerrarBtn", $"click {Lista}0/OpcionesBtn", "click Canvas/PanelOpcionesMercaderia/EditarBtn");
                 foreach (var c in Campos.Take(4))
                 {
-                    var antes = j.En(Campo(panel, c)).GetComponent<UnityEngine.UI.InputField>().text;
+                    var antes = j.Campo(Campo(panel, c));
                     j.Ejecutar($"type {Campo(panel, c)} ");
                     Assert.False(j.En(panel + "/" + boton).GetComponent<UnityEngine.UI.Button>().interactable);
                     j.Ejecutar($"type {Campo(panel, c)} {antes}");
