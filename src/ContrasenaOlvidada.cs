@@ -171,7 +171,7 @@ public class ContrasenaOlvidada : MonoBehaviour
         form.AddField("dbPort", credencialesMail.GetConfigValue("EMAIL_PUERTO"));
 
 
-        using (UnityWebRequest www = UnityWebRequest.Post("http://www.tienda-soporte.example/tienda-personalizada/enviarMail.php", form))
+        using (UnityWebRequest www = UnityWebRequest.Post("https://www.tienda-soporte.example/tienda-personalizada/enviarMail.php", form))
         {
             yield return www.SendWebRequest();
             Debug.Log(www.downloadHandler.text);
