@@ -23,8 +23,8 @@ public class Dolarizacion : MonoBehaviour
 
             ActualizarPreciosEnPesos(diferenciaPorcentual);
 
-            // The new rate is saved only after repricing, so a failed parse of the stored rate
-            // leaves both prices and the rate unchanged.
+            // The new rate is saved only after repricing, so a failed parse of the stored rate or a
+            // failed price update leaves both prices and the rate unchanged.
             PlayerPrefs.SetString("VALOR_DOLAR", nuevoValorDolar.ToString());
         }
         catch (Exception e)
@@ -59,6 +59,7 @@ public class Dolarizacion : MonoBehaviour
         catch (Exception e)
         {
             Debug.Log(e.Message);
+            throw;
         }
         finally
         {
