@@ -334,7 +334,7 @@ public class OpcionesTienda : MonoBehaviour
                     CreacionDeRegistrosScript.CrearRegistro(operador, accion, nuevoValor, fechaRealizado, "Opciones");
                 }
             }
-            else
+            else if (MODO_DOLARIZACION_ACTIVADO)
             {
                 PlayerPrefs.SetInt("MODO_DOLARIZACION_ESTADO", 0);
                 MODO_DOLARIZACION_ACTIVADO = false;
@@ -364,7 +364,7 @@ public class OpcionesTienda : MonoBehaviour
                     CreacionDeRegistrosScript.CrearRegistro(operador, accion, nuevoValor, fechaRealizado, "Opciones");
                 }
             }
-            else
+            else if (MODO_COMISION_ACTIVADO)
             {
                 PlayerPrefs.SetInt("MODO_COMISION_ESTADO", 0);
                 MODO_COMISION_ACTIVADO = false;
