@@ -147,6 +147,7 @@ public class ContrasenaOlvidada : MonoBehaviour
         }
         catch (System.Exception e)
         {
+            DBScript.CerrarDB();
             Debug.Log(e.Message);
             return null;
         }

@@ -119,6 +119,7 @@ public class InicioDeSesion : MonoBehaviour
         }
         catch (System.Exception e)
         {
+            DBScript.CerrarDB();
             errorMsg.gameObject.SetActive(true);
             errorMsg.text = "Ocurrió un error inesperado, intentar nuevamente.";
             Debug.Log(e);

@@ -76,6 +76,7 @@ public class NuevaCaja : MonoBehaviour
         }
         catch (Exception e)
         {
+            DBScript.CerrarDB();
             Debug.Log(e);
         }
     }
