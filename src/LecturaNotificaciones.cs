@@ -29,6 +29,8 @@ public class LecturaNotificaciones : MonoBehaviour{
             string data = request.downloadHandler.text;
             ExtraerData(data);
         }
+
+        request.Dispose();
     }
 
     /// <summary>
