@@ -149,6 +149,7 @@ public class CreacionMercaderia : MonoBehaviour
         }
         catch (System.Exception e) {
             Debug.Log(e);
+            DBScript.CerrarDB();
         }
     }
 

@@ -324,9 +324,10 @@ public class OpcionesPorMercaderia : MonoBehaviour
 
             DBScript.dbCommand.CommandText = queryString;
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@id", id));
-            // The delete runs through ExecuteReader; the reader is kept on DBScript and the
-            // connection is left open here.
+            // The delete runs through ExecuteReader; CerrarDB then releases the reader, command and
+            // connection.
             DBScript.dataReader = DBScript.dbCommand.ExecuteReader();
+            DBScript.CerrarDB();
 
             CerrarPanelEliminarMercaderia();
             
