@@ -139,10 +139,11 @@ public class OpcionesPorPrefab : MonoBehaviour
                 
                 DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
                 // LOWER on both sides makes the match ignore case, so "Efectivo" collides with
-                // "efectivo".
-                string checkSql = "SELECT COUNT(*) FROM MediosDePago WHERE (LOWER(medio) = LOWER(@medio))";
+                // "efectivo". The record itself is left out, so a change of case alone is kept.
+                string checkSql = "SELECT COUNT(*) FROM MediosDePago WHERE (LOWER(medio) = LOWER(@medio)) AND id != @id";
                 DBScript.dbCommand.CommandText = checkSql;
                 DBScript.dbCommand.Parameters.Add(new SqliteParameter("@medio", nombreMdpago.ToLower()));
+                DBScript.dbCommand.Parameters.Add(new SqliteParameter("@id", id));
             
                 int productCount = System.Convert.ToInt32(DBScript.dbCommand.ExecuteScalar());
                 if (productCount > 0) {
