@@ -209,6 +209,7 @@ public class CreacionDeEmpleado : MonoBehaviour
                 if (Convert.ToInt32(DBScript.dbCommand.ExecuteScalar()) > 0)
                 {
                     ErrorDuplicadosScript.MostrarErrorDuplicado("Empleado duplicado", "Ya existe un empleado registrado con ese nombre y apellido.", panelCrearEmpleado);
+                    DBScript.CerrarDB();
                     // Returns with the form still open, so the user can change the name.
                     return;
                 }
@@ -275,8 +276,11 @@ public class CreacionDeEmpleado : MonoBehaviour
 
         catch (Exception e)
         {
-            // Any failure is only written to the Unity console, so the user gets no message.
+            // Any failure is written to the Unity console and shown in the form's error text.
             Debug.Log(e);
+            DBScript.CerrarDB();
+            errorTxt.text = "¡No se pudo registrar al empleado!";
+            errorTxt.gameObject.SetActive(true);
         }
     }
 

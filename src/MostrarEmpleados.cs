@@ -394,10 +394,11 @@ public class MostrarEmpleados : MonoBehaviour
             DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@id", idEmpleado));
             int count = Convert.ToInt32(DBScript.dbCommand.ExecuteScalar());
             // On a duplicate the edit panel is swapped for the error panel and nothing is written.
-            // The connection opened above is left as it is.
+            // The connection opened above is closed first.
             if (count > 0) 
             {
                 ErrorDuplicadosScript.MostrarErrorDuplicado("Empleado duplicado", "Ya existe un empleado registrado con ese nombre y apellido.", panelEditarEmpleado);
+                DBScript.CerrarDB();
                 return;
             }
 
@@ -445,6 +446,7 @@ public class MostrarEmpleados : MonoBehaviour
         catch (Exception ex)
         {
             Debug.Log(ex);
+            DBScript.CerrarDB();
         }
     }
 
@@ -498,9 +500,10 @@ public class MostrarEmpleados : MonoBehaviour
             DBScript.dbCommand.CommandText = sqlQuery;
             DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@id", idEmpleado));
            
-            // The DELETE runs through ExecuteReader; the reader is kept in DBScript.dataReader and
-            // never closed here.
+            // The DELETE runs through ExecuteReader; CerrarDB then releases the reader, command and
+            // connection.
             DBScript.dataReader = DBScript.dbCommand.ExecuteReader();
+            DBScript.CerrarDB();
 
             CerrarPanelEliminarEmpleado();
 
