@@ -20,6 +20,7 @@ public class EliminacionRegistros : MonoBehaviour
             string sqlQuery = "DELETE FROM Registros";
             DBScript.dbCommand.CommandText = sqlQuery;
             DBScript.dbCommand.ExecuteNonQuery();
+            DBScript.CerrarDB();
 
             this.CreacionDeRegistrosScript.CrearRegistro(usuarioActivo, "eliminó todos los registros del sistema.", null, DateTime.Now.ToString("dd/MM/yyyy - hh:mm:ss tt"), null);
             this.CambiarEscenaScript.CambiarEscenaA("Registros");
@@ -28,6 +29,7 @@ public class EliminacionRegistros : MonoBehaviour
         catch (Exception e)
         {
             Debug.Log(e);
+            DBScript.CerrarDB();
         }
 
     }

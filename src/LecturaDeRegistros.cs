@@ -80,6 +80,9 @@ public class LecturaDeRegistros : MonoBehaviour
         catch (System.Exception e)
         {
             Debug.Log(e.Message);
+            DBScript.CerrarDB();
+            // Volver a mostrar los objetos de la escena ocultados antes del error.
+            CerrarRegistros();
         }
     }
 

@@ -270,6 +270,7 @@ public class LecturaRegistrosGenerales : MonoBehaviour
             }
 
             DBScript.dataReader.Close();
+            DBScript.CerrarDB();
         }
         catch (System.Exception e)
         {
