@@ -32,9 +32,10 @@ public class ErrorDuplicados : MonoBehaviour
 
     private void CerrarPanelError(GameObject panelAnterior, GameObject prefab)
     {
-        // The error panel is only hidden, never destroyed, so every error adds one more inactive
-        // instance under the canvas.
+        // The error panel is hidden and destroyed, so closed errors do not pile up under the
+        // canvas.
         prefab.SetActive(false);
+        Destroy(prefab);
         panelAnterior.SetActive(true);
     }
 }
