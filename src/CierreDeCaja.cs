@@ -58,6 +58,7 @@ public class CierreDeCaja : MonoBehaviour
         catch(Exception e)
         {
             Debug.Log(e);
+            throw;
         }
     }
 

@@ -169,7 +169,7 @@ public class CajasTests
     }
 
     [Fact]
-    public void SinNombreDeCajaElCierreFallaSinTocarNada()
+    public void SinNombreDeCajaOSinPoderArchivarlaElCierreFallaSinTocarNada()
     {
         using (var j = new Jugador("Cajas", DosVentas))
         {
@@ -178,6 +178,21 @@ public class CajasTests
             Assert.False(salida.Contains("Inicio"), salida);
             Assert.Equal("4", Jugador.Filas("SELECT COUNT(*) FROM VentasDelDia")[0][0]);
             Assert.Empty(Jugador.Filas("SELECT name FROM sqlite_master WHERE name LIKE 'CAJA_CERRADA%' UNION ALL SELECT id FROM Registros"));
+        }
+
+        // A register of the same name already archived in the same second (covered for the next minute).
+        using (var j = new Jugador("Cajas", () =>
+        {
+            PlayerPrefs.SetString("nombreCajaActual", "CAJA_ABIERTA: 12/03/2026");
+            for (int s = 0; s < 60; s++)
+                Archivar("CAJA_CERRADA: 12/03/2026 - " + System.DateTime.Now.AddSeconds(s).ToString("dd/MM/yyyy - hh:mm:ss tt"));
+            DosVentas();
+        }))
+        {
+            j.Ejecutar("click BotonOpciones", "click PanelNavegacion/BotonCerrarCaja", "click PanelAdvertenciaCierreCaja/BotonConfirmar");
+            Assert.Equal("Cajas", Jugador.Escena);
+            Assert.Equal("4", Jugador.Filas("SELECT COUNT(*) FROM VentasDelDia")[0][0]);
+            Assert.Empty(Jugador.Filas("SELECT id FROM Registros"));
         }
     }
 
