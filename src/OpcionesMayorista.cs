@@ -260,6 +260,7 @@ public class OpcionesMayorista : MonoBehaviour
         catch (System.Exception error)
         {
             Debug.Log(error);
+            DBScript.CerrarDB();
         }
     }
 
@@ -280,6 +281,8 @@ public class OpcionesMayorista : MonoBehaviour
         catch (System.Exception e)
         {
             Debug.Log(e.Message);
+            // A failed rename stops the edit, so the row keeps the name its table has.
+            throw;
         }
     }
 

@@ -169,6 +169,17 @@ public class MayoristasTests
             Assert.Equal("Kiosco Sol", Jugador.Filas("SELECT nombre FROM Mayoristas WHERE id = 1")[0][0]);
             Assert.Equal(new[] { "MAYORISTA: Kiosco Sol", "MAYORISTA: Óptica Ávila" }, Tablas());
         }
+
+        // SQLite names tables without regard to case, so that ledger cannot be renamed: the row keeps its name.
+        using (var j = Escena())
+        {
+            Opcion(j, 1, "BotonEditar");
+            Tipear(j, Editar, "Nombre=KIOSCO SOL");
+            j.Ejecutar("click " + Editar + "BotonConfirmar", "");
+            Assert.Equal("Óptica Ávila", Jugador.Filas("SELECT nombre FROM Mayoristas WHERE id = 2")[0][0]);
+            Assert.Equal(new[] { "MAYORISTA: Kiosco Sol", "MAYORISTA: Óptica Ávila" }, Tablas());
+            Assert.Empty(Jugador.Filas("SELECT id FROM Registros"));
+        }
     }
 
     [Fact]
