@@ -87,9 +87,10 @@ public class DescuentoGlobal : MonoBehaviour
     }
 
     /// <summary>
-    /// Splits the money discount evenly over the rows, then applies the percent per row. The stored
-    /// value is the subtotal minus what remains, for example 50 minus 5 is 45, 45 at 20% is 36, so
-    /// the discount is 14. With no rows, the division is by zero and the loop does nothing.
+    /// Splits the money discount evenly over the rows, then applies the percent per row to what the
+    /// per-item discount left, as the preview does on the grand total. The stored value is that
+    /// minus what remains, for example 50 minus 5 is 45, 45 at 20% is 36, so the discount is 14.
+    /// With no rows, the division is by zero and the loop does nothing.
     /// </summary>
     public void AplicarDescuento(double descuentoPesos, double porcentajeAMultiplicar)
     {
@@ -107,9 +108,9 @@ public class DescuentoGlobal : MonoBehaviour
             double restanteDelSubtotal = 0d;
             double porcentajeRestanteDelsubTotal = 0d;
 
-            restanteDelSubtotal = double.Parse(subtotalDescuentoGlobal.text) - descuentoDividido;
+            restanteDelSubtotal = double.Parse(subtotalDescuentoGlobal.text) - double.Parse(descuentoUnitario.text) - descuentoDividido;
             porcentajeRestanteDelsubTotal = restanteDelSubtotal - restanteDelSubtotal * porcentajeAMultiplicar / 100d;
-            subtotalGlobalConDescuento = double.Parse(subtotalDescuentoGlobal.text) - porcentajeRestanteDelsubTotal;
+            subtotalGlobalConDescuento = double.Parse(subtotalDescuentoGlobal.text) - double.Parse(descuentoUnitario.text) - porcentajeRestanteDelsubTotal;
 
             descuentoGlobal.text = subtotalGlobalConDescuento.ToString("0.00");
 

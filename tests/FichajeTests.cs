@@ -265,6 +265,19 @@ public class FichajeTests
             Assert.Equal("222 Azúcar 50.50 1 50.50 0.50 10.00 40.00", Fila(j, 1));
             Assert.Equal("2 200.50 0.50 20.00 180.00", Totales(j));
         }
+
+        // The percent comes off what the per-item discount left, as the preview shows it.
+        using (var j = Venta())
+        {
+            j.Ejecutar("type Venta/CodigoIF 111", "type Venta/CodigoIF 222", "click Venta/Articulos/0/OpcionesBtn", "click PanelOpcionesArtFichado/DescuentoBtn",
+                "type PanelDescuentoIndividual/DescuentoNumeroIF 10", "click PanelDescuentoIndividual/AplicarBtn",
+                "click Venta/DescuentoGlobalBtn", "type PanelDescuentoGlobal/DescuentoPorcentualIF 20");
+            Assert.Equal("152.40", j.Texto("PanelDescuentoGlobal/DescuentoPorcentualTxt"));
+
+            j.Ejecutar("click PanelDescuentoGlobal/AplicarBtn");
+            Assert.Equal("111 Yerba 150.00 1 150.00 10.00 28.00 112.00", Fila(j, 0));
+            Assert.Equal("2 200.50 10.00 38.10 152.40", Totales(j));
+        }
     }
 
     [Fact]
