@@ -176,11 +176,13 @@ public class MultiplesMediosdepago : MonoBehaviour
             }
         }
 
-        primerDropdownCompleto = false;
+        // The first row stays complete while its method is chosen, and the sale total is read again
+        // so the amounts are still matched against it.
+        primerDropdownCompleto = primerMdpagoDropdown.value > 0;
         segundoDropdownCompleto = false;
         tercerDropdownCompleto = false;
 
-        totalVenta = null;
+        totalVenta = CierreDeVentaScript.totalTxt.text;
     }
 
     /// <summary>

@@ -173,6 +173,11 @@ public class FichajeTests
                 "choose PanelMultiplesPagos/SegundoMdpagoDropdown 2", "type PanelMultiplesPagos/SegundoMontoIF 100", "type PanelMultiplesPagos/SegundaCuotaIF 3");
             Ve("AceptarBtn: Button (not clickable)", j.Pantalla());
 
+            // The second method back to its placeholder and chosen again: the amounts are matched anew.
+            j.Ejecutar("type PanelMultiplesPagos/SegundoMontoIF 100.5", "choose PanelMultiplesPagos/SegundoMdpagoDropdown 0", "choose PanelMultiplesPagos/SegundoMdpagoDropdown 2",
+                "type PanelMultiplesPagos/SegundoMontoIF 50", "type PanelMultiplesPagos/SegundaCuotaIF 3");
+            Ve("AceptarBtn: Button (not clickable)", j.Pantalla());
+
             j.Ejecutar("type PanelMultiplesPagos/SegundoMontoIF 100.5", "click PanelMultiplesPagos/AceptarBtn", "click Venta/CerrarVentaBtn", "click PanelConfirmacionCierreVenta/ConfirmarBtn");
             Assert.Equal(new[] { "Efectivo (1 cuotas | $100), Tarjeta (3 cuotas | $100.5)" }, Jugador.Filas("SELECT DISTINCT \"medio de pago\" FROM VentasDelDia").Select(f => f[0]));
             Assert.Equal(0, Cuenta("\"MAYORISTA: Acme\""));
