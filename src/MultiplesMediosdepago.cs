@@ -238,6 +238,7 @@ public class MultiplesMediosdepago : MonoBehaviour
         catch (Exception e)
         {
             Debug.Log(e.Message);
+            DBScript.CerrarDB();
         }
     }
 
@@ -308,8 +309,8 @@ public class MultiplesMediosdepago : MonoBehaviour
     }
 
     /// <summary>
-    /// Non-empty amounts go through double.Parse, so text that is not a number throws inside the
-    /// field's change event. With no total set, totalCompleto keeps its previous value.
+    /// Non-empty amounts that are not yet a number, such as a lone sign or point, count as NaN, so
+    /// the sum does not match the total. With no total set, totalCompleto keeps its previous value.
     /// </summary>
     void CalcularMontos()
     {
@@ -322,19 +323,19 @@ public class MultiplesMediosdepago : MonoBehaviour
 
         if (!string.IsNullOrEmpty(primerMontoIF.text))
         {
-            montoPrimerDropdown = double.Parse(primerMontoIF.text);
+            if (!double.TryParse(primerMontoIF.text, out montoPrimerDropdown)) montoPrimerDropdown = double.NaN;
             montoChequeadoPorUsuario += montoPrimerDropdown;
         }
 
         if (!string.IsNullOrEmpty(segundoMontoIF.text))
         {
-            montoSegundoDropdown = double.Parse(segundoMontoIF.text);
+            if (!double.TryParse(segundoMontoIF.text, out montoSegundoDropdown)) montoSegundoDropdown = double.NaN;
             montoChequeadoPorUsuario += montoSegundoDropdown;
         }
 
         if (!string.IsNullOrEmpty(tercerMontoIF.text))
         {
-            montoTercerDropdown = double.Parse(tercerMontoIF.text);
+            if (!double.TryParse(tercerMontoIF.text, out montoTercerDropdown)) montoTercerDropdown = double.NaN;
             montoChequeadoPorUsuario += montoTercerDropdown;
         }
 
