@@ -124,11 +124,12 @@ public class CreacionMayorista : MonoBehaviour
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@nombre", nombre.ToLower()));
 
             int count = Convert.ToInt32(DBScript.dbCommand.ExecuteScalar());
-            // On a duplicate the connection is left open and the panel stays up with the error
+            // On a duplicate the connection is closed and the panel stays up with the error
             // shown.
             if (count > 0)
             {
                 ErrorDuplicadosScript.MostrarErrorDuplicado("Mayorista duplicado", "Ya existe un mayorista con el nombre que estás queriendo registrar.", panelCrearMayorista);
+                DBScript.CerrarDB();
                 return;
             }
 
@@ -172,6 +173,7 @@ public class CreacionMayorista : MonoBehaviour
         catch (Exception ex)
         {
             Debug.Log(ex);
+            DBScript.CerrarDB();
         }
     }
 
@@ -214,6 +216,7 @@ public class CreacionMayorista : MonoBehaviour
         catch (Exception ex)
         {
             Debug.Log(ex);
+            DBScript.CerrarDB();
         }
     }
 }

@@ -212,8 +212,9 @@ public class OpcionesMayorista : MonoBehaviour
                         "Estás queriendo renombrar a '" + nombreAnteriorMayorista + "' a '" + nombre + "'. Sin embargo, ya existe un mayorista con ese nombre.",
                         panelEditarMayorista
                     );
-                    // The early return skips both the Mayoristas update and closing the connection
-                    // opened above.
+                    // The early return skips the Mayoristas update; the connection opened above is
+                    // closed first.
+                    DBScript.CerrarDB();
                     return;
                 }
 
@@ -427,6 +428,7 @@ public class OpcionesMayorista : MonoBehaviour
         catch (System.Exception error)
         {
             Debug.Log(error.Message);
+            DBScript.CerrarDB();
             
         }
         

@@ -84,6 +84,7 @@ public class SeleccionDeMayorista : MonoBehaviour
         catch (Exception e)
         {
             Debug.Log(e);
+            DBScript.CerrarDB();
         }
     }
 
