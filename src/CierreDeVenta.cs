@@ -133,7 +133,7 @@ public class CierreDeVenta : MonoBehaviour
                 // The vendedor argument fills @vendedor; the dropdown text is stored as the
                 // seller.
                 AgregarParametrosVenta(i, vendedor, mdpago, observaciones, fechaYHora);
-                DBScript.dataReader = DBScript.dbCommand.ExecuteReader();
+                DBScript.dbCommand.ExecuteNonQuery();
 
                 RestarStock(i);
                 SumarVentaHistoricaVendedor(i);
@@ -150,7 +150,7 @@ public class CierreDeVenta : MonoBehaviour
                     // The helpers above replaced dbCommand, so the parameters are added again to
                     // this command.
                     AgregarParametrosVenta(i, vendedor, mdpago, observaciones, fechaYHora);
-                    DBScript.dataReader = DBScript.dbCommand.ExecuteReader();
+                    DBScript.dbCommand.ExecuteNonQuery();
 
                     // The ledger total is recomputed from the whole table on every row, so it
                     // already includes the row inserted just above.
@@ -165,6 +165,7 @@ public class CierreDeVenta : MonoBehaviour
         catch (Exception e)
         {
             Debug.Log(e.Message);
+            DBScript.CerrarDB();
         }
     }
 
