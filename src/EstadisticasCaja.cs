@@ -96,6 +96,7 @@ public class EstadisticasCaja : MonoBehaviour
         // Groups by exact product text, so spelling variants get separate rows.
         string sqlQuery=string.Format("SELECT producto, SUM(cantidad), SUM(total) FROM {0} GROUP BY producto",nombreTabla);
         DBScript.dbCommand.CommandText=sqlQuery;
+        DBScript.dataReader.Close();
         DBScript.dataReader=DBScript.dbCommand.ExecuteReader();
 
         while(DBScript.dataReader.Read())
@@ -123,6 +124,7 @@ public class EstadisticasCaja : MonoBehaviour
             DBScript.dbCommand=DBScript.dbConnection.CreateCommand();
             string sqlQuery=string.Format("SELECT [medio de pago], [total] FROM {0}",nombreTabla);
             DBScript.dbCommand.CommandText=sqlQuery;
+            DBScript.dataReader.Close();
             DBScript.dataReader=DBScript.dbCommand.ExecuteReader();
             
             while(DBScript.dataReader.Read())
@@ -243,6 +245,8 @@ public class EstadisticasCaja : MonoBehaviour
                 DBScript.dbCommand.Parameters.Add(new SqliteParameter("@nombre","%"+nombre+"%"));
                 DBScript.dbCommand.Parameters.Add(new SqliteParameter("@apellido","%"+apellido+"%"));
 
+                // The reader left by the seller list or an earlier lookup is closed before it is replaced.
+                DBScript.dataReader.Close();
                 DBScript.dataReader=DBScript.dbCommand.ExecuteReader();
 
                 if(DBScript.dataReader.Read())
