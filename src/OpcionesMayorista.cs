@@ -190,7 +190,8 @@ public class OpcionesMayorista : MonoBehaviour
             if (nombreAnteriorMayorista != nombre)
             {
                 DBScript.AbrirDB();
-                string sqliteQuery = "SELECT name FROM sqlite_master WHERE type='table' AND name=@nombreTabla";
+                // SQLite compares table names without regard to ASCII case, and so does this check.
+                string sqliteQuery = "SELECT name FROM sqlite_master WHERE type='table' AND name=@nombreTabla COLLATE NOCASE";
 
                 DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
                 DBScript.dbCommand.CommandText = sqliteQuery;
@@ -205,7 +206,9 @@ public class OpcionesMayorista : MonoBehaviour
                     // open at this point.
                     RenombrarTabla(nombreAnteriorMayorista, nombre);
                 }
-                else
+                // A change of case alone finds the customer's own table, which keeps its name and
+                // is still found under the new one.
+                else if (!string.Equals((string)result, "MAYORISTA: " + nombreAnteriorMayorista, StringComparison.OrdinalIgnoreCase))
                 {
                     ErrorDuplicadosScript.MostrarErrorDuplicado(
                         "Mayorista duplicado",

@@ -170,15 +170,25 @@ public class MayoristasTests
             Assert.Equal(new[] { "MAYORISTA: Kiosco Sol", "MAYORISTA: Óptica Ávila" }, Tablas());
         }
 
-        // SQLite names tables without regard to case, so that ledger cannot be renamed: the row keeps its name.
+        // SQLite names tables without regard to case: another customer's name in other capitals is
+        // refused too, while a change of case of the customer's own name keeps its ledger.
         using (var j = Escena())
         {
             Opcion(j, 1, "BotonEditar");
             Tipear(j, Editar, "Nombre=KIOSCO SOL");
             j.Ejecutar("click " + Editar + "BotonConfirmar", "");
+            Ve("ya existe un mayorista con ese nombre", j.Texto("Canvas/PanelError(Clone)/Mensaje"));
             Assert.Equal("Óptica Ávila", Jugador.Filas("SELECT nombre FROM Mayoristas WHERE id = 2")[0][0]);
             Assert.Equal(new[] { "MAYORISTA: Kiosco Sol", "MAYORISTA: Óptica Ávila" }, Tablas());
             Assert.Empty(Jugador.Filas("SELECT id FROM Registros"));
+        }
+        using (var j = Escena())
+        {
+            Opcion(j, 0, "BotonEditar");
+            Tipear(j, Editar, "Nombre=KIOSCO SOL");
+            j.Ejecutar("click " + Editar + "BotonConfirmar", "");
+            Assert.Equal("KIOSCO SOL", Jugador.Filas("SELECT nombre FROM Mayoristas WHERE id = 1")[0][0]);
+            Assert.Equal(3, Jugador.Filas("SELECT * FROM \"MAYORISTA: KIOSCO SOL\"").Count);
         }
     }
 
