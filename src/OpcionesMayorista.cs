@@ -190,7 +190,8 @@ public class OpcionesMayorista : MonoBehaviour
             if (nombreAnteriorMayorista != nombre)
             {
                 DBScript.AbrirDB();
-                string sqliteQuery = "SELECT name FROM sqlite_master WHERE type='table' AND name=@nombreTabla";
+                // SQLite compares table names without regard to ASCII case, and so does this check.
+                string sqliteQuery = "SELECT name FROM sqlite_master WHERE type='table' AND name=@nombreTabla COLLATE NOCASE";
 
                 DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
                 DBScript.dbCommand.CommandText = sqliteQuery;
@@ -205,15 +206,18 @@ public class OpcionesMayorista : MonoBehaviour
                     // open at this point.
                     RenombrarTabla(nombreAnteriorMayorista, nombre);
                 }
-                else
+                // A change of case alone finds the customer's own table, which keeps its name and
+                // is still found under the new one.
+                else if (!string.Equals((string)result, "MAYORISTA: " + nombreAnteriorMayorista, StringComparison.OrdinalIgnoreCase))
                 {
                     ErrorDuplicadosScript.MostrarErrorDuplicado(
                         "Mayorista duplicado",
                         "Estás queriendo renombrar a '" + nombreAnteriorMayorista + "' a '" + nombre + "'. Sin embargo, ya existe un mayorista con ese nombre.",
                         panelEditarMayorista
                     );
-                    // The early return skips both the Mayoristas update and closing the connection
-                    // opened above.
+                    // The early return skips the Mayoristas update; the connection opened above is
+                    // closed first.
+                    DBScript.CerrarDB();
                     return;
                 }
 
@@ -260,6 +264,7 @@ public class OpcionesMayorista : MonoBehaviour
         catch (System.Exception error)
         {
             Debug.Log(error);
+            DBScript.CerrarDB();
         }
     }
 
@@ -280,6 +285,8 @@ public class OpcionesMayorista : MonoBehaviour
         catch (System.Exception e)
         {
             Debug.Log(e.Message);
+            // A failed rename stops the edit, so the row keeps the name its table has.
+            throw;
         }
     }
 
@@ -424,6 +431,7 @@ public class OpcionesMayorista : MonoBehaviour
         catch (System.Exception error)
         {
             Debug.Log(error.Message);
+            DBScript.CerrarDB();
             
         }
         

@@ -173,6 +173,11 @@ public class FichajeTests
                 "choose PanelMultiplesPagos/SegundoMdpagoDropdown 2", "type PanelMultiplesPagos/SegundoMontoIF 100", "type PanelMultiplesPagos/SegundaCuotaIF 3");
             Ve("AceptarBtn: Button (not clickable)", j.Pantalla());
 
+            // The second method back to its placeholder and chosen again: the amounts are matched anew.
+            j.Ejecutar("type PanelMultiplesPagos/SegundoMontoIF 100.5", "choose PanelMultiplesPagos/SegundoMdpagoDropdown 0", "choose PanelMultiplesPagos/SegundoMdpagoDropdown 2",
+                "type PanelMultiplesPagos/SegundoMontoIF 50", "type PanelMultiplesPagos/SegundaCuotaIF 3");
+            Ve("AceptarBtn: Button (not clickable)", j.Pantalla());
+
             j.Ejecutar("type PanelMultiplesPagos/SegundoMontoIF 100.5", "click PanelMultiplesPagos/AceptarBtn", "click Venta/CerrarVentaBtn", "click PanelConfirmacionCierreVenta/ConfirmarBtn");
             Assert.Equal(new[] { "Efectivo (1 cuotas | $100), Tarjeta (3 cuotas | $100.5)" }, Jugador.Filas("SELECT DISTINCT \"medio de pago\" FROM VentasDelDia").Select(f => f[0]));
             Assert.Equal(0, Cuenta("\"MAYORISTA: Acme\""));
@@ -264,6 +269,19 @@ public class FichajeTests
             Assert.Equal("111 Yerba 150.00 1 150.00 0.00 10.00 140.00", Fila(j, 0));
             Assert.Equal("222 Azúcar 50.50 1 50.50 0.50 10.00 40.00", Fila(j, 1));
             Assert.Equal("2 200.50 0.50 20.00 180.00", Totales(j));
+        }
+
+        // The percent comes off what the per-item discount left, as the preview shows it.
+        using (var j = Venta())
+        {
+            j.Ejecutar("type Venta/CodigoIF 111", "type Venta/CodigoIF 222", "click Venta/Articulos/0/OpcionesBtn", "click PanelOpcionesArtFichado/DescuentoBtn",
+                "type PanelDescuentoIndividual/DescuentoNumeroIF 10", "click PanelDescuentoIndividual/AplicarBtn",
+                "click Venta/DescuentoGlobalBtn", "type PanelDescuentoGlobal/DescuentoPorcentualIF 20");
+            Assert.Equal("152.40", j.Texto("PanelDescuentoGlobal/DescuentoPorcentualTxt"));
+
+            j.Ejecutar("click PanelDescuentoGlobal/AplicarBtn");
+            Assert.Equal("111 Yerba 150.00 1 150.00 10.00 28.00 112.00", Fila(j, 0));
+            Assert.Equal("2 200.50 10.00 38.10 152.40", Totales(j));
         }
     }
 
