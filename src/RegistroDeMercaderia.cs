@@ -116,6 +116,9 @@ public class RegistroDeMercaderia : MonoBehaviour
 
         try
         {
+            // Parsed before the table is emptied, so a non-numeric promotion leaves the stored articles.
+            double promocion = double.Parse(promocionMercaderiaIF.text);
+
             //Se abre la DB
             DBScript.AbrirDB();
 
@@ -146,7 +149,7 @@ public class RegistroDeMercaderia : MonoBehaviour
             // Price, stock and units sold are passed as raw text; the column type decides how
             // SQLite stores them.
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@precioUnitario", precioUnitarioMercaderiaIF.text));
-            DBScript.dbCommand.Parameters.Add(new SqliteParameter("@promocion", double.Parse(promocionMercaderiaIF.text)));
+            DBScript.dbCommand.Parameters.Add(new SqliteParameter("@promocion", promocion));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@stock", stockMercaderiaIF.text));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@unidadesVendidas", unidadesVendidasIF.text));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@fabricante", fabricanteMercaderiaIF.text));

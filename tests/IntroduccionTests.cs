@@ -191,6 +191,21 @@ public class IntroduccionTests
     }
 
     [Fact]
+    public void UnaPromocionNoNumericaNoAvanzaNiBorraLaMercaderiaGuardada()
+    {
+        using (var j = Nuevo())
+        {
+            Hasta(j, 4);
+            Jugador.Sql("INSERT INTO Mercaderia (codigo, producto) VALUES ('1', 'Mate')");
+            j.Ejecutar("type PanelMercaderia/PromocionIF diez");
+            j.Ejecutar(Pasos[4]);
+            Assert.True(j.En("PanelMercaderia").activeSelf);
+            Assert.Equal(new[] { "1", "Mate" }, Jugador.Filas("SELECT codigo, producto FROM Mercaderia").Single());
+            Assert.Equal("mercaderia", PlayerPrefs.GetString("introduccion"));
+        }
+    }
+
+    [Fact]
     public void AlVolverAEmpezarSigueEnElPasoGuardado()
     {
         using (var j = Nuevo())
