@@ -125,6 +125,11 @@ public class RegistroDeDueno : MonoBehaviour
                 telefonoDuenoIF.text = "-";
             }
 
+            // Parsed before the old owner is deleted, so text that is not a number, such as a
+            // commission of "abc", leaves the stored owner.
+            double ventaHistorica = double.Parse(ventaHistoricaDuenoIF.text);
+            double comision = double.Parse(comisionDuenoIF.text);
+
             DBScript.AbrirDB();
 
             //eliminar dueño existente por si acaso
@@ -145,16 +150,14 @@ public class RegistroDeDueno : MonoBehaviour
             DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@nombre", nombreDuenoIF.text));
             DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@apellido", apellidoDuenoIF.text));
             DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@puesto", "Dueñ@"));
-            // The Parse calls throw on text that is not a number, such as a commission of "abc".
-            // The catch below then only logs the error, and the old owner is already deleted.
-            DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@ventaHistorica", double.Parse(ventaHistoricaDuenoIF.text)));
+            DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@ventaHistorica", ventaHistorica));
             DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@fechaIngreso", fechaIngresoDuenoIF.text));
             DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@dni", dniDuenoIF.text));
             DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@email", emailDuenoIF.text));
             DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@telefono", telefonoDuenoIF.text));
             // Only the hash of the password is stored, never the plain text.
             DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@contrasena", HasheoContrasenaScript.HashearContrasena(contrasenaDuenoIF.text)));
-            DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@comision", double.Parse(comisionDuenoIF.text)));
+            DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@comision", comision));
             DBScript.dbCommand.ExecuteNonQuery();
 
             // Setup advances only after the insert has succeeded.

@@ -180,6 +180,11 @@ public class RegistroDeEmpleado : MonoBehaviour
         // on this panel and the connection is not closed.
         try
         {
+            // Parsed before the employees are deleted, so a non-numeric value leaves them stored.
+            // Parsed with the current culture, so with a comma decimal separator "1.5" and "1,5"
+            // read differently.
+            double ventaHistorica = double.Parse(ventaHistoricaIF.text);
+
             //Se abre la DB
             DBScript.AbrirDB();
 
@@ -209,9 +214,7 @@ public class RegistroDeEmpleado : MonoBehaviour
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@nombre", nombreEmpleadoIF.text));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@apellido", apellidoEmpleadoIF.text));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@puesto", puestoDropdown.options[puestoDropdown.value].text));
-            // Parsed with the current culture, so with a comma decimal separator "1.5" and "1,5"
-            // read differently.
-            DBScript.dbCommand.Parameters.Add(new SqliteParameter("@ventaHistorica", double.Parse(ventaHistoricaIF.text)));
+            DBScript.dbCommand.Parameters.Add(new SqliteParameter("@ventaHistorica", ventaHistorica));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@fecha", fechaIngresoEmpleadoIF.text));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@dni", dniEmpleadoIF.text));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@email", emailEmpleadoIF.text));
