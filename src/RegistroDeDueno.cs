@@ -164,8 +164,8 @@ public class RegistroDeDueno : MonoBehaviour
             EstadoIntroduccionScript.SetEstadoIntroduccion("introduccion", "empleado");
             NavegacionPanelesScript.AbrirPanel(3);
 
-            // These cleanup steps run only on success. On an exception the connection is left
-            // open.
+            // These cleanup steps run only on success. On an exception the catch closes the
+            // connection.
             DBScript.dbCommand.Dispose();
             DBScript.dbCommand = null;
             DBScript.dbConnection.Close();
@@ -174,6 +174,7 @@ public class RegistroDeDueno : MonoBehaviour
         catch (Exception e)
         {
             Debug.Log("ERROR: " + e);
+            DBScript.CerrarDB();
         }
     }
 

@@ -177,7 +177,7 @@ public class RegistroDeEmpleado : MonoBehaviour
         }
 
         // Any exception below, including a failed double.Parse, is only logged; the wizard stays
-        // on this panel and the connection is not closed.
+        // on this panel and the catch closes the connection.
         try
         {
             // Parsed before the employees are deleted, so a non-numeric value leaves them stored.
@@ -241,6 +241,7 @@ public class RegistroDeEmpleado : MonoBehaviour
         }
         catch (Exception ex) { //Si ocurre un error
             Debug.Log("ERROR: " + ex);
+            DBScript.CerrarDB();
         } 
     }
 

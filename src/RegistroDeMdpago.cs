@@ -96,8 +96,8 @@ public class RegistroDeMdpago : MonoBehaviour
             detallesMdpagoIF.text = "-";
         }
 
-        // Errors are only logged; the command and connection stay open and the panel does not
-        // advance.
+        // Errors are only logged and the panel does not advance; the catch closes the command
+        // and connection.
         try
         {
             //Se abre la DB
@@ -151,6 +151,7 @@ public class RegistroDeMdpago : MonoBehaviour
         }
         catch (Exception ex) { //Si ocurre un error
             Debug.Log(ex);
+            DBScript.CerrarDB();
         }
     }
 }

@@ -172,6 +172,7 @@ public class RegistroDeMercaderia : MonoBehaviour
         }
         catch (Exception ex) { //Si ocurre un error
             Debug.Log("ERROR: " + ex);
+            DBScript.CerrarDB();
         }
     }
 }

@@ -164,6 +164,7 @@ public class RegistroDeTienda : MonoBehaviour
         }
         catch (Exception ex) { //Si ocurre un error
             Debug.Log("ERROR: " + ex);
+            DBScript.CerrarDB();
         }
     }
 }
