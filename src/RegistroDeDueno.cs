@@ -140,6 +140,7 @@ public class RegistroDeDueno : MonoBehaviour
             DBScript.dbCommand.CommandText = eliminarDueno;
             DBScript.dbCommand.ExecuteNonQuery();
 
+            DBScript.dbCommand.Dispose();
             //registrar dueño en DB
             DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
             // The column names with spaces are quoted so SQLite accepts them. Values go in as

@@ -200,6 +200,7 @@ public class RegistroDeEmpleado : MonoBehaviour
             //Ejecutar la instrucción para eliminar registros
             DBScript.dbCommand.ExecuteNonQuery();
 
+            DBScript.dbCommand.Dispose();
             // A fresh command is created so the insert starts with an empty parameter list.
             DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
 

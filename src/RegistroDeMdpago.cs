@@ -115,6 +115,7 @@ public class RegistroDeMdpago : MonoBehaviour
             //Ejecutar la instrucción para eliminar registros
             DBScript.dbCommand.ExecuteNonQuery();
 
+            DBScript.dbCommand.Dispose();
             DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
 
             //Define el comando con parámetros

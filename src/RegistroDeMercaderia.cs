@@ -134,6 +134,7 @@ public class RegistroDeMercaderia : MonoBehaviour
             //Ejecutar la instrucción para eliminar registros
             DBScript.dbCommand.ExecuteNonQuery();
 
+            DBScript.dbCommand.Dispose();
             DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
 
             //Define el comando con parámetros

@@ -127,6 +127,7 @@ public class RegistroDeTienda : MonoBehaviour
             //Ejecutar la instrucción para eliminar registros
             DBScript.dbCommand.ExecuteNonQuery();
 
+            DBScript.dbCommand.Dispose();
             DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
 
             //Define el comando con parámetros
