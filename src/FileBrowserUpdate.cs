@@ -32,9 +32,9 @@ public class FileBrowserUpdate : MonoBehaviour
         {
             yield return uwr.SendWebRequest();
             
-            // Only connection and protocol errors are logged. On success the texture replaces the
-            // image's current one.
-            if (uwr.result == UnityWebRequest.Result.ConnectionError || uwr.result == UnityWebRequest.Result.ProtocolError)
+            // Every failure is logged, an image that cannot be decoded too. On success the texture
+            // replaces the image's current one.
+            if (uwr.result != UnityWebRequest.Result.Success)
             {
                 Debug.Log(uwr.error);
             }
