@@ -88,8 +88,8 @@ public class RegistroDeTienda : MonoBehaviour
         //Opcionales:
         if (string.IsNullOrEmpty(razonSocialDropdown.options[razonSocialDropdown.value].text))
         {
-            // This only changes the visible caption; the option text that is inserted below is
-            // still empty.
+            // The insert below reads the caption, so the empty option is stored as "-" like the
+            // other blank fields.
             razonSocialDropdown.captionText.text = "-";
         }
         if (string.IsNullOrEmpty(domicilioIF.text))
@@ -139,7 +139,7 @@ public class RegistroDeTienda : MonoBehaviour
 
             //Guarda los valores para los parametros
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@nombre", nombreTiendaIF.text));
-            DBScript.dbCommand.Parameters.Add(new SqliteParameter("@razonSocial", razonSocialDropdown.options[razonSocialDropdown.value].text));
+            DBScript.dbCommand.Parameters.Add(new SqliteParameter("@razonSocial", razonSocialDropdown.captionText.text));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@domicilio", domicilioIF.text));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@tipoActividades", tipoActividadesIF.text));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@inicioActividades", inicioActividadesIF.text));
