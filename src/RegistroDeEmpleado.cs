@@ -177,9 +177,14 @@ public class RegistroDeEmpleado : MonoBehaviour
         }
 
         // Any exception below, including a failed double.Parse, is only logged; the wizard stays
-        // on this panel and the connection is not closed.
+        // on this panel and the catch closes the connection.
         try
         {
+            // Parsed before the employees are deleted, so a non-numeric value leaves them stored.
+            // Parsed with the current culture, so with a comma decimal separator "1.5" and "1,5"
+            // read differently.
+            double ventaHistorica = double.Parse(ventaHistoricaIF.text);
+
             //Se abre la DB
             DBScript.AbrirDB();
 
@@ -195,6 +200,7 @@ public class RegistroDeEmpleado : MonoBehaviour
             //Ejecutar la instrucción para eliminar registros
             DBScript.dbCommand.ExecuteNonQuery();
 
+            DBScript.dbCommand.Dispose();
             // A fresh command is created so the insert starts with an empty parameter list.
             DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
 
@@ -209,9 +215,7 @@ public class RegistroDeEmpleado : MonoBehaviour
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@nombre", nombreEmpleadoIF.text));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@apellido", apellidoEmpleadoIF.text));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@puesto", puestoDropdown.options[puestoDropdown.value].text));
-            // Parsed with the current culture, so with a comma decimal separator "1.5" and "1,5"
-            // read differently.
-            DBScript.dbCommand.Parameters.Add(new SqliteParameter("@ventaHistorica", double.Parse(ventaHistoricaIF.text)));
+            DBScript.dbCommand.Parameters.Add(new SqliteParameter("@ventaHistorica", ventaHistorica));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@fecha", fechaIngresoEmpleadoIF.text));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@dni", dniEmpleadoIF.text));
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@email", emailEmpleadoIF.text));
@@ -238,6 +242,7 @@ public class RegistroDeEmpleado : MonoBehaviour
         }
         catch (Exception ex) { //Si ocurre un error
             Debug.Log("ERROR: " + ex);
+            DBScript.CerrarDB();
         } 
     }
 

@@ -96,8 +96,8 @@ public class RegistroDeMdpago : MonoBehaviour
             detallesMdpagoIF.text = "-";
         }
 
-        // Errors are only logged; the command and connection stay open and the panel does not
-        // advance.
+        // Errors are only logged and the panel does not advance; the catch closes the command
+        // and connection.
         try
         {
             //Se abre la DB
@@ -115,6 +115,7 @@ public class RegistroDeMdpago : MonoBehaviour
             //Ejecutar la instrucción para eliminar registros
             DBScript.dbCommand.ExecuteNonQuery();
 
+            DBScript.dbCommand.Dispose();
             DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
 
             //Define el comando con parámetros
@@ -151,6 +152,7 @@ public class RegistroDeMdpago : MonoBehaviour
         }
         catch (Exception ex) { //Si ocurre un error
             Debug.Log(ex);
+            DBScript.CerrarDB();
         }
     }
 }
