@@ -78,7 +78,7 @@ public class CierreDeVenta : MonoBehaviour
 
         // Instalments are taken from the field only while it is interactable; otherwise the
         // payment is recorded as a single payment.
-        if (infoVentaScript.cuotasIF.GetComponent<InputField>().interactable == true)
+        if (infoVentaScript.cuotasIF.interactable == true)
             cuotas = infoVentaScript.cuotasIF.text;
         else
             cuotas = "1";
@@ -109,8 +109,6 @@ public class CierreDeVenta : MonoBehaviour
             LimpiarListas();
 
             DBScript.AbrirDB();
-
-            string empleadoID = infoVentaScript.vendedoresDropdown.options[infoVentaScript.vendedoresDropdown.value].text;
 
             for (int i = 0; i < fichadosContainer.transform.childCount; i++)
             {
@@ -174,7 +172,7 @@ public class CierreDeVenta : MonoBehaviour
     /// Prices, subtotal and total are normalised to two decimals, for example "5" becomes "5.00";
     /// the discounts and quantity are stored as displayed.
     /// </summary>
-    private void AgregarParametrosVenta(int i, string empleadoID, string mdpago, string observaciones, string fechaYHora)
+    private void AgregarParametrosVenta(int i, string vendedor, string mdpago, string observaciones, string fechaYHora)
     {
         DBScript.dbCommand.Parameters.Clear();
         DBScript.dbCommand.Parameters.Add(new SqliteParameter("@codigo", codigosArticulosLista[i]));
@@ -185,7 +183,7 @@ public class CierreDeVenta : MonoBehaviour
         DBScript.dbCommand.Parameters.Add(new SqliteParameter("@descuentoUnitario", descuentosUnitariosArticulosLista[i]));
         DBScript.dbCommand.Parameters.Add(new SqliteParameter("@descuentoGlobal", descuentosGlobalesArticulosLista[i]));
         DBScript.dbCommand.Parameters.Add(new SqliteParameter("@total", double.Parse(totalesArticulosLista[i]).ToString("0.00")));
-        DBScript.dbCommand.Parameters.Add(new SqliteParameter("@vendedor", empleadoID));
+        DBScript.dbCommand.Parameters.Add(new SqliteParameter("@vendedor", vendedor));
         DBScript.dbCommand.Parameters.Add(new SqliteParameter("@medioDePago", mdpago));
         DBScript.dbCommand.Parameters.Add(new SqliteParameter("@observaciones", observaciones));
         DBScript.dbCommand.Parameters.Add(new SqliteParameter("@fechaDeVenta", fechaYHora));
