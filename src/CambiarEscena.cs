@@ -6,7 +6,6 @@ public class CambiarEscena : MonoBehaviour
     public SesionActiva SesionActivaScript;
     public void CambiarEscenaA(string escenaNueva)
     {
-        string escenaAnterior=SceneManager.GetActiveScene().name;
         // A single-mode load discards every object of the current scene and its state.
         SceneManager.LoadScene(escenaNueva);
    }   

@@ -126,12 +126,12 @@ public class ContrasenaOlvidada : MonoBehaviour
             DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
 
             // Query para obtener información del empleado.
-            string sqlQuery = string.Format("SELECT nombre, apellido FROM Empleados WHERE email = @email");
+            string sqlQuery = "SELECT nombre, apellido FROM Empleados WHERE email = @email";
             DBScript.dbCommand.Parameters.Add(new Mono.Data.Sqlite.SqliteParameter("@email", emailEmpleadoIF.text));
             DBScript.dbCommand.CommandText = sqlQuery;
             DBScript.dataReader = DBScript.dbCommand.ExecuteReader();
 
-            // Si hay datos, completar y añadir a lista.
+            // Si hay datos, devolver nombre y apellido.
             if (DBScript.dataReader.Read())
             {
                 string nombreEmpleado = DBScript.dataReader.GetString(0);

@@ -77,7 +77,7 @@ public class CreacionDeEmpleado : MonoBehaviour
             contrasenaRequerida = true;
             emailRequerido = true;
             emailIF.placeholder.GetComponent<Text>().text = "Campo obligatorio...";
-            // Hides the whole container of the password field, not just the field. For other roles
+            // Shows the whole container of the password field, not just the field. For other roles
             // the password field is hidden, but any text typed earlier is still hashed and saved.
             contrasenaIF.transform.parent.gameObject.SetActive(true);
         }
