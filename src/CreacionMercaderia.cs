@@ -50,11 +50,11 @@ public class CreacionMercaderia : MonoBehaviour
     /// defaults on submit.
     /// </summary>
     public void ValidarMercaderia(){
-        bool iscodigoEmpty   = codigoIF.text.Length > 0;
-        bool isnombreEmpty = nombreIF.text.Length > 0;
-        bool isprecioEmpty = precioIF.text.Length > 0;
-        bool isstockEmpty  = stockIF.text.Length > 0;
-        crearMercaderiaBtn.interactable = iscodigoEmpty && isnombreEmpty && isprecioEmpty && isstockEmpty;
+        bool codigoValido = codigoIF.text.Length > 0;
+        bool nombreValido = nombreIF.text.Length > 0;
+        bool precioValido = precioIF.text.Length > 0;
+        bool stockValido = stockIF.text.Length > 0;
+        crearMercaderiaBtn.interactable = codigoValido && nombreValido && precioValido && stockValido;
     }
 
     /// <summary>
