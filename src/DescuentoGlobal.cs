@@ -23,7 +23,7 @@ public class DescuentoGlobal : MonoBehaviour
 
 
     /// <summary>
-    /// Resets both fields to zero and makes Apply a no-op until a value is calculated. Each opening
+    /// Resets both fields to zero; until a value is calculated, Apply sets a zero discount. Each opening
     /// adds another pair of onValueChanged listeners, because they are never removed.
     /// </summary>
     public void MostrarPanelDescuentoGlobal()
@@ -104,15 +104,15 @@ public class DescuentoGlobal : MonoBehaviour
             Text descuentoGlobal = FichajeScript.bodyContainer.transform.GetChild(i).GetChild(6).GetComponent<Text>();
             Text total = FichajeScript.bodyContainer.transform.GetChild(i).GetChild(7).GetComponent<Text>();
 
-            double subtotalGlobalConDescuento = 0.00d;
+            double descuentoGlobalCalculado = 0.00d;
             double restanteDelSubtotal = 0d;
             double porcentajeRestanteDelsubTotal = 0d;
 
             restanteDelSubtotal = double.Parse(subtotalDescuentoGlobal.text) - double.Parse(descuentoUnitario.text) - descuentoDividido;
             porcentajeRestanteDelsubTotal = restanteDelSubtotal - restanteDelSubtotal * porcentajeAMultiplicar / 100d;
-            subtotalGlobalConDescuento = double.Parse(subtotalDescuentoGlobal.text) - double.Parse(descuentoUnitario.text) - porcentajeRestanteDelsubTotal;
+            descuentoGlobalCalculado = double.Parse(subtotalDescuentoGlobal.text) - double.Parse(descuentoUnitario.text) - porcentajeRestanteDelsubTotal;
 
-            descuentoGlobal.text = subtotalGlobalConDescuento.ToString("0.00");
+            descuentoGlobal.text = descuentoGlobalCalculado.ToString("0.00");
 
             total.text = (double.Parse(subtotalDescuentoGlobal.text) - double.Parse(descuentoUnitario.text) - double.Parse(descuentoGlobal.text)).ToString("0.00");
 
