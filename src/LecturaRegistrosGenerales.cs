@@ -204,7 +204,7 @@ public class LecturaRegistrosGenerales : MonoBehaviour
 
             while (DBScript.dataReader.Read())
             {
-                string persona2 = DBScript.dataReader.GetString(1);
+                string persona = DBScript.dataReader.GetString(1);
                 string accion = DBScript.dataReader.GetString(2);
                 string objetivo = DBScript.dataReader.GetString(3);
                 string cuando = DBScript.dataReader.GetString(4);
@@ -212,13 +212,13 @@ public class LecturaRegistrosGenerales : MonoBehaviour
                 string registroEntero = "";
 
                 // Si "persona" es nula, concatenar strings.
-                if (persona2 == "-")
+                if (persona == "-")
                 {
                     registroEntero = accion + " " + objetivo;
                 }
                 else
                 {
-                    registroEntero = persona2 + " " + accion + " " + objetivo;
+                    registroEntero = persona + " " + accion + " " + objetivo;
                 }
 
                 this.InstanciarRegistro(registroEntero, cuando, donde2);
