@@ -53,10 +53,9 @@ public class MenuNavegacion : MonoBehaviour
         aceptarBtn.onClick.RemoveAllListeners();
         aceptarBtn.onClick.AddListener(CerrarPanelAdvertenciaCierreCaja);
 
-        // This is the dialog's own confirm button, not the field of the same name.
-        Button cerrarCajaBtn=panelAdvertenciaCiereCaja.transform.GetChild(4).GetComponent<Button>();
-        cerrarCajaBtn.onClick.RemoveAllListeners();
-        cerrarCajaBtn.onClick.AddListener(CierreDeCajaScript.CerrarCaja);
+        Button confirmarCierreBtn=panelAdvertenciaCiereCaja.transform.GetChild(4).GetComponent<Button>();
+        confirmarCierreBtn.onClick.RemoveAllListeners();
+        confirmarCierreBtn.onClick.AddListener(CierreDeCajaScript.CerrarCaja);
 
         CerrarPanelNavegacion();
         panelAdvertenciaCiereCaja.SetActive(true);
