@@ -150,9 +150,9 @@ public class MultiplesMediosdepago : MonoBehaviour
 
         // The three flags are read before the loop. The loop can set dropdowns 1 and 2 back to 0,
         // so reading inside it would give different results.
-        bool segundoResetear = allDropdowns[0].value == 0;
-        bool tercerResetear = allDropdowns[1].value == 0;
-        bool cuartoResetear = allDropdowns[2].value == 0;
+        bool primerEnPlaceholder = allDropdowns[0].value == 0;
+        bool segundoEnPlaceholder = allDropdowns[1].value == 0;
+        bool tercerEnPlaceholder = allDropdowns[2].value == 0;
 
         for (int i = 0; i < allDropdowns.Length; i++)
         {
@@ -162,15 +162,15 @@ public class MultiplesMediosdepago : MonoBehaviour
 
             // When any dropdown is on its placeholder (index 0), dropdowns 1 and 2 go back to
             // their placeholders. Dropdown 0 is never changed here.
-            if (i != 0 & segundoResetear)
+            if (i != 0 && primerEnPlaceholder)
             {
                 allDropdowns[i].value = 0;
             }
-            if (i != 0 & tercerResetear)
+            if (i != 0 && segundoEnPlaceholder)
             {
                 allDropdowns[i].value = 0;
             }
-            if (i != 0 & cuartoResetear)
+            if (i != 0 && tercerEnPlaceholder)
             {
                 allDropdowns[i].value = 0;
             }
