@@ -28,7 +28,7 @@ public class OpcionesGeneralesFichaje : MonoBehaviour
         Button botonMayorista = panelOpcsGenerales.transform.GetChild(4).GetComponent<Button>();
         // The wholesaler option is decided once at start. Wholesalers added later do not enable it
         // until the scene reloads.
-        botonMayorista.interactable = SeleccionDeMayoristaScript.ExistenMayoristas() ? true : false;
+        botonMayorista.interactable = SeleccionDeMayoristaScript.ExistenMayoristas();
 
         botonMayorista.onClick.RemoveAllListeners();
         botonMayorista.onClick.AddListener(SeleccionDeMayoristaScript.MostrarPanelSeleccionMayoristas);

@@ -175,8 +175,7 @@ public class OpcionesMayorista : MonoBehaviour
                             !string.IsNullOrEmpty(fechaRegistroIF.text) &&
                             !string.IsNullOrEmpty(emailIF.text) &&
                             !string.IsNullOrEmpty(telefonoIF.text) &&
-                            !string.IsNullOrEmpty(domicilioIF.text) &&
-                            true;
+                            !string.IsNullOrEmpty(domicilioIF.text);
 
         confirmarEdicionBtn.interactable = interactable;
     }

@@ -238,11 +238,11 @@ public class OpcionesTienda : MonoBehaviour
     /// </summary>
     public void MostrarPanelOpcionesTienda()
     {
-        modoSeguridadToggle.isOn = (PlayerPrefs.GetInt("MODO_SEGURO_ESTADO") == 1) ? true : false;
-        modoNocturnoToggle.isOn = (PlayerPrefs.GetInt("MODO_NOCTURNO_ESTADO") == 1) ? true : false;
-        modoRedondeoToggle.isOn = (PlayerPrefs.GetInt("MODO_REDONDEO_ESTADO") == 1) ? true : false;
-        modoDolarizacionToggle.isOn = (PlayerPrefs.GetInt("MODO_DOLARIZACION_ESTADO") == 1) ? true : false;
-        modoComisionToggle.isOn = (PlayerPrefs.GetInt("MODO_COMISION_ESTADO") == 1) ? true : false;
+        modoSeguridadToggle.isOn = PlayerPrefs.GetInt("MODO_SEGURO_ESTADO") == 1;
+        modoNocturnoToggle.isOn = PlayerPrefs.GetInt("MODO_NOCTURNO_ESTADO") == 1;
+        modoRedondeoToggle.isOn = PlayerPrefs.GetInt("MODO_REDONDEO_ESTADO") == 1;
+        modoDolarizacionToggle.isOn = PlayerPrefs.GetInt("MODO_DOLARIZACION_ESTADO") == 1;
+        modoComisionToggle.isOn = PlayerPrefs.GetInt("MODO_COMISION_ESTADO") == 1;
 
         InicioDeSesionScript.panelFrontal.SetActive(false);
         panelActivacionLicencia.SetActive(false);

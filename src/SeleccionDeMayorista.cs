@@ -196,7 +196,7 @@ public class SeleccionDeMayorista : MonoBehaviour
 			DBScript.dbConnection.Close();
 			DBScript.dbConnection = null;
 
-            return (rows > 0) ? true : false;
+            return rows > 0;
 		}
 		catch (Exception e)
 		{
