@@ -235,7 +235,7 @@ public class OpcionesMayorista : MonoBehaviour
             DBScript.AbrirDB();
             DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
 
-            string query = $"UPDATE Mayoristas SET nombre = @nombre, descuento = @descuento, registro = @fechaRegistro, email = @email, telefono = @telefono, domicilio = @domicilio WHERE id = @id";
+            string query = "UPDATE Mayoristas SET nombre = @nombre, descuento = @descuento, registro = @fechaRegistro, email = @email, telefono = @telefono, domicilio = @domicilio WHERE id = @id";
             DBScript.dbCommand.CommandText = query;
 
             DBScript.dbCommand.Parameters.Add(new SqliteParameter("@nombre", nombre));
@@ -468,7 +468,7 @@ public class OpcionesMayorista : MonoBehaviour
         // by the name as stored.
         string nombreMayorista = prefab.transform.GetChild(0).GetComponent<Text>().text.ToUpper();
 
-        string mensaje = $"¿Eliminar permanentemente al mayorista " + nombreMayorista + "?" +
+        string mensaje = "¿Eliminar permanentemente al mayorista " + nombreMayorista + "?" +
                           "\nSe borrarán todos sus datos.";
         panelEliminarMayorista.transform.GetChild(2).GetComponent<Text>().text = mensaje;
 

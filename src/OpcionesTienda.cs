@@ -322,15 +322,13 @@ public class OpcionesTienda : MonoBehaviour
                 double valorDolarizado = 0;
                 if (!string.IsNullOrEmpty(valorDolarizacionIF.text) && double.TryParse(valorDolarizacionIF.text, out valorDolarizado))
                 {
-                    valorDolarizado = double.Parse(valorDolarizacionIF.text);
-
                     PlayerPrefs.SetInt("MODO_DOLARIZACION_ESTADO", 1);
                     MODO_DOLARIZACION_ACTIVADO = true;
                     DolarizacionScript.Dolarizar(valorDolarizado);
 
                     string fechaRealizado = DateTime.Now.ToString("dd/MM/yyyy - hh:mm:ss tt");
-                    string accion = $"activó el modo dolarización a ";
-                    string nuevoValor = $"'" + valorDolarizacionIF.text + "'";
+                    string accion = "activó el modo dolarización a ";
+                    string nuevoValor = "'" + valorDolarizacionIF.text + "'";
                     CreacionDeRegistrosScript.CrearRegistro(operador, accion, nuevoValor, fechaRealizado, "Opciones");
                 }
             }
@@ -340,7 +338,7 @@ public class OpcionesTienda : MonoBehaviour
                 MODO_DOLARIZACION_ACTIVADO = false;
 
                 string fechaRealizado = DateTime.Now.ToString("dd/MM/yyyy - hh:mm:ss tt");
-                string accion = $"desactivó el modo dolarización ";
+                string accion = "desactivó el modo dolarización ";
                 string nuevoValor = "";
                 CreacionDeRegistrosScript.CrearRegistro(operador, accion, nuevoValor, fechaRealizado, "Opciones");
             }
@@ -352,15 +350,13 @@ public class OpcionesTienda : MonoBehaviour
                 // The logged value is prefixed with "%", e.g. '%5'.
                 if (!string.IsNullOrEmpty(valorComisionIF.text) && double.TryParse(valorComisionIF.text, out valorComisionado))
                 {
-                    valorComisionado = double.Parse(valorComisionIF.text);
-
                     PlayerPrefs.SetInt("MODO_COMISION_ESTADO", 1);
                     MODO_COMISION_ACTIVADO = true;
                     ComisionEquitativaScript.Comisionar(valorComisionado);
 
                     string fechaRealizado = DateTime.Now.ToString("dd/MM/yyyy - hh:mm:ss tt");
-                    string accion = $"activo el modo comisión a ";
-                    string nuevoValor = $"'%" + valorComisionIF.text + "'";
+                    string accion = "activo el modo comisión a ";
+                    string nuevoValor = "'%" + valorComisionIF.text + "'";
                     CreacionDeRegistrosScript.CrearRegistro(operador, accion, nuevoValor, fechaRealizado, "Opciones");
                 }
             }
@@ -370,7 +366,7 @@ public class OpcionesTienda : MonoBehaviour
                 MODO_COMISION_ACTIVADO = false;
 
                 string fechaRealizado = DateTime.Now.ToString("dd/MM/yyyy - hh:mm:ss tt");
-                string accion = $"desactivo el modo comisión";
+                string accion = "desactivo el modo comisión";
                 string nuevoValor = "";
                 CreacionDeRegistrosScript.CrearRegistro(operador, accion, nuevoValor, fechaRealizado, "Opciones");
             }
