@@ -30,10 +30,10 @@ public class OpcionesGeneralesMayoristas : MonoBehaviour
         Cerrar.onClick.RemoveAllListeners();
         Cerrar.onClick.AddListener(CerrarPanelOpcionesGenerales);
 
-        Button SiguienteBtn = panelOpcionesGenerales.transform.GetChild(4).GetComponent<Button>();
-        SiguienteBtn.onClick.RemoveAllListeners();
+        Button CrearMayoristaBtn = panelOpcionesGenerales.transform.GetChild(4).GetComponent<Button>();
+        CrearMayoristaBtn.onClick.RemoveAllListeners();
         // Creation closes this menu itself before showing its own panel.
-        SiguienteBtn.onClick.AddListener(CreacionMayoristaScript.MostrarPanelCrearMayorista);
+        CrearMayoristaBtn.onClick.AddListener(CreacionMayoristaScript.MostrarPanelCrearMayorista);
 
         Button VerRegistrosBtn = panelOpcionesGenerales.transform.GetChild(5).GetComponent<Button>();
         VerRegistrosBtn.onClick.RemoveAllListeners();

@@ -303,12 +303,12 @@ public class OpcionesMayorista : MonoBehaviour
 
         Transform datosTransform = panelContactoMayorista.transform.GetChild(3);
 
-        string nombreUsuario = prefab.transform.GetChild(0).GetComponent<Text>().text;
+        string nombreMayorista = prefab.transform.GetChild(0).GetComponent<Text>().text;
         string email = prefab.transform.GetChild(6).GetComponent<Text>().text;
         string telefono = prefab.transform.GetChild(7).GetComponent<Text>().text;
         string domicilio= prefab.transform.GetChild(8).GetComponent<Text>().text;
 
-        datosTransform.GetChild(0).GetComponent<Text>().text = nombreUsuario;
+        datosTransform.GetChild(0).GetComponent<Text>().text = nombreMayorista;
         datosTransform.GetChild(1).GetComponent<Text>().text = email;
         datosTransform.GetChild(2).GetComponent<Text>().text = telefono;
         datosTransform.GetChild(3).GetComponent<Text>().text = domicilio;
