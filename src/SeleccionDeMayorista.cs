@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using System.Linq;
 using System.Data;
 using System;
 using Mono.Data.Sqlite;
@@ -47,16 +46,15 @@ public class SeleccionDeMayorista : MonoBehaviour
     /// </summary>
     void InvocarMayoristas()
     {
-        List<string> somethingInsideList = Enumerable.ToList(new List<string>());
-        somethingInsideList.Clear();
+        List<string> opciones = new List<string>();
         mayoristasDropdown.ClearOptions();
 
-        somethingInsideList.Add("Elegir mayorista...");
-        somethingInsideList.Add("Sin mayorista (0%)");
+        opciones.Add("Elegir mayorista...");
+        opciones.Add("Sin mayorista (0%)");
 
         try
         {
-            string aux = null;
+            string descuento = null;
 
             DBScript.AbrirDB();
 
@@ -68,11 +66,11 @@ public class SeleccionDeMayorista : MonoBehaviour
             while (DBScript.dataReader.Read())
             {
                 string mayorista = DBScript.dataReader.GetString(1);
-                aux = DBScript.dataReader.GetString(2);
-                string mayoristaInfo = mayorista + " (-" + aux + ")";
-                somethingInsideList.Add(mayoristaInfo);
+                descuento = DBScript.dataReader.GetString(2);
+                string mayoristaInfo = mayorista + " (-" + descuento + ")";
+                opciones.Add(mayoristaInfo);
             }
-            mayoristasDropdown.AddOptions(somethingInsideList);
+            mayoristasDropdown.AddOptions(opciones);
 
             // Sets the caption and button state for the current selection right after the options
             // are rebuilt.
