@@ -145,8 +145,8 @@ public class OpcionesPorPrefab : MonoBehaviour
                 DBScript.dbCommand.Parameters.Add(new SqliteParameter("@medio", nombreMdpago.ToLower()));
                 DBScript.dbCommand.Parameters.Add(new SqliteParameter("@id", id));
             
-                int productCount = System.Convert.ToInt32(DBScript.dbCommand.ExecuteScalar());
-                if (productCount > 0) {
+                int count = System.Convert.ToInt32(DBScript.dbCommand.ExecuteScalar());
+                if (count > 0) {
                     ErrorDuplicadosScript.MostrarErrorDuplicado("Medio duplicado", "Estás queriendo cambiar el nombre de un medio de pago a un nombre que ya está siento utilizado.", panelEditarMedioDePago);
                     
                     // Releases the shared command and connection before leaving early, as the
@@ -171,8 +171,8 @@ public class OpcionesPorPrefab : MonoBehaviour
             // Log entries fall back to "Anónimo" when no name is stored under the session key.
             string persona = string.IsNullOrEmpty(sesionIniciada) ? "Anónimo" : sesionIniciada;
 
-            // Reopened because ObtenerNombreActual and the duplicate check close the connection
-            // and set it to null.
+            // Reopened because ObtenerNombreActual closes the connection and sets it to null;
+            // AbrirDB also releases what the duplicate check left open.
             DBScript.AbrirDB();
             DBScript.dbCommand = DBScript.dbConnection.CreateCommand();
             // The column name contains spaces, so it needs brackets.
