@@ -19,11 +19,11 @@ public class ValorMaximoInputfield : MonoBehaviour
             return;
         }
 
-        // Escuchar eventos de cambio de valor del Inputfield.
-        inputField.onEndEdit.AddListener(OnInputFieldValueChanged);
+        // Escuchar el fin de la edición del Inputfield.
+        inputField.onEndEdit.AddListener(OnInputFieldEndEdit);
     }
 
-    private void OnInputFieldValueChanged(string value)
+    private void OnInputFieldEndEdit(string value)
     {
         // Verificar si el Inputfield está vacío y asignarle el valor máximo.
         if (string.IsNullOrEmpty(value))

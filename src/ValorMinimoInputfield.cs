@@ -25,10 +25,10 @@ public class ValorMinimoInputfield : MonoBehaviour
             return;
         }
         // Listens to onEndEdit, so the check runs once after typing finishes.
-        inputField.onEndEdit.AddListener(OnInputFieldValueChanged);
+        inputField.onEndEdit.AddListener(OnInputFieldEndEdit);
     }
 
-    private void OnInputFieldValueChanged(string value)
+    private void OnInputFieldEndEdit(string value)
     {
         if (string.IsNullOrEmpty(value))
         {
