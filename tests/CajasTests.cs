@@ -35,8 +35,6 @@ public class CajasTests
             Venta("A1", "Yerba", 5, 2, 0, "Luis Paz", "Efectivo (1 cuotas | $15), Tarjeta (3 cuotas | $5)", "12/03/2026 - 11:00:00 AM", "regalo");
     }
 
-    /// <summary>Assert.Contains on strings needs facades that the test project does not reference.</summary>
-
     static string Fila(Jugador j, string ruta, params string[] hijos) => string.Join(" | ", hijos.Select(h => j.Texto(ruta + "/" + h)));
 
     [Fact]

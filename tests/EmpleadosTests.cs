@@ -1,8 +1,6 @@
 using static Jugador;
 using System;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using UnityEngine.UI;
 using Xunit;
 
@@ -10,25 +8,19 @@ public class EmpleadosTests
 {
     const string Lista = "Canvas/Principal/Lista/", Crear = "Canvas/PanelCrearEmpleado/", Editar = "Canvas/PanelEditarEmpleado/";
 
-
     /// <summary>The scene after the setup wizard: the owner as RegistroDeDueno stores it and a
     /// salesman as RegistroDeEmpleado stores it (no password).</summary>
     static Jugador Escena()
     {
-        var j = new Jugador("Empleados", () =>
+        return new Jugador("Empleados", () =>
         {
             const string sql = "INSERT INTO Empleados (nombre, apellido, puesto, 'venta historica', 'fecha de ingreso', dni, email, telefono, contrasena, comision) VALUES (@0, @1, @2, @3, @4, @5, @6, @7, @8, @9)";
             Jugador.Sql(sql, "Ana", "Pérez", "Dueñ@", 1234.5, "01/03/2026", "30111222", "ana@tienda.com", "3415550000", Hash("clave"), 10.0);
             Jugador.Sql(sql, "Luis", "Gómez", "Vendedor@", 0.0, "02/03/2026", "-", "-", "-", "", 5.0);
         });
-        j.Ejecutar(""); // the first frame: Start lists the employees
-        return j;
     }
 
     static string[] Fila(Jugador j, int i) => Enumerable.Range(0, 5).Select(c => j.Texto(Lista + i + "/" + c)).ToArray();
-
-
-
 
     static void AbrirCrear(Jugador j) => j.Ejecutar("click Canvas/Principal/BotonOpciones", "click Canvas/PanelOpcionesGenerales/BotonCrear");
 

@@ -43,9 +43,6 @@ public class FichajeTests
     static string Totales(Jugador j) =>
         string.Join(" ", new[] { "Unidades", "Subtotal", "DescuentosUnitarios", "DescuentosGlobales", "Total" }.Select(n => j.Texto("Venta/Totales/" + n)));
 
-
-    /// <summary>Assert.Contains on strings needs facades this build lacks.</summary>
-
     static int Cuenta(string tabla) => int.Parse(Jugador.Filas("SELECT COUNT(*) FROM " + tabla)[0][0]);
 
     [Fact]

@@ -6,8 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Security.Cryptography;
-using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -34,7 +32,6 @@ public class InicioTests : IDisposable
         return puerto;
     }
 
-
     static string Fecha(DateTime d) => d.ToString(Formato, CultureInfo.InvariantCulture);
 
     /// <summary>Inicio after the wizard: the shop, its owner and the prefs it leaves.</summary>
@@ -47,9 +44,6 @@ public class InicioTests : IDisposable
         PlayerPrefs.SetString("VALOR_DOLAR", "100");
         antes?.Invoke();
     });
-
-
-
 
     static void Esperar(Jugador j, Func<bool> hasta)
     {
@@ -140,7 +134,7 @@ public class InicioTests : IDisposable
             Ingresar(j, "Registros", clave: "otra");
             Assert.Equal("No se encontró una cuenta con esos datos.", j.Texto("PanelIniciarSesion/ErrorMsg"));
             Assert.False(Activo(j, "PanelFrontal"));
-            string salida = j.Ejecutar("type PanelIniciarSesion/ContrasenaIF clave123", "click PanelIniciarSesion/IniciarSesionBtn");
+            j.Ejecutar("type PanelIniciarSesion/ContrasenaIF clave123", "click PanelIniciarSesion/IniciarSesionBtn");
             Assert.Equal("Registros", Jugador.Escena);
             Assert.Equal("Ana Paz", PlayerPrefs.GetString("sesionIniciada-nombre"));
         }

@@ -2,15 +2,13 @@ using static Jugador;
 using System;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public class IntroduccionTests
 {
-    // "Inicio" is another issue's scene: a bare one in its place shows that the wizard loads it.
+    // A bare "Inicio" in place of the real scene shows that the wizard loads it.
     static void ConInicio() => Player.AddScene("Inicio", () => new GameObject("PantallaInicio"));
 
     static Jugador Nuevo() => new Jugador("Introduccion", ConInicio);
@@ -38,15 +36,12 @@ public class IntroduccionTests
 
     static void Hasta(Jugador j, int panel) { foreach (var paso in Pasos.Take(panel)) j.Ejecutar(paso); }
 
-    static bool Clicable(string ruta) => Player.FindPath(ruta).GetComponent<Button>().interactable;
-
     /// <summary>The one lit dot of the slider.</summary>
     static int PuntoEncendido()
     {
         var puntos = Player.FindPath("IndicadorSlider").transform;
         return Enumerable.Range(0, puntos.childCount).Single(i => puntos.GetChild(i).GetComponent<Image>().color.r == 0f);
     }
-
 
     static string Archivo(Jugador j, string nombre)
     {
@@ -64,8 +59,6 @@ public class IntroduccionTests
         finally { Player.In = Console.In; }
     }
 
-    static void Muestra(string pantalla, string texto) => Assert.True(pantalla.Contains(texto), pantalla);
-
     static string Icono(Jugador j) => j.En("PanelTienda/IconoTienda").GetComponent<RawImage>().texture?.name;
 
     [Fact]
@@ -74,7 +67,7 @@ public class IntroduccionTests
         using (var j = Nuevo())
         {
             Hasta(j, Pasos.Length);
-            Muestra(j.Pantalla(), "PanelTodoListo/FinalizarBtn: Button (clickable)");
+            Ve("PanelTodoListo/FinalizarBtn: Button (clickable)", j.Pantalla());
             j.Ejecutar("click PanelTodoListo/FinalizarBtn");
 
             Assert.StartsWith("scene Inicio", j.Pantalla());
@@ -100,7 +93,7 @@ public class IntroduccionTests
         {
             j.Ejecutar(Pasos[0]);
             Elegir(j, Archivo(j, "logo.png"));
-            Muestra(j.Pantalla(), "PanelTienda/IconoTienda: RawImage logo.png");
+            Ve("PanelTienda/IconoTienda: RawImage logo.png", j.Pantalla());
         }
     }
 
@@ -130,13 +123,13 @@ public class IntroduccionTests
                 string siguiente = Pasos[i].Last().Substring("click ".Length);
                 foreach (var comando in Pasos[i].Take(Pasos[i].Length - 1))
                 {
-                    Assert.False(Clicable(siguiente), comando);
+                    Assert.False(Clicable(j, siguiente), comando);
                     j.Ejecutar(comando);
                 }
-                Assert.True(Clicable(siguiente), siguiente);
+                Assert.True(Clicable(j, siguiente), siguiente);
                 j.Ejecutar(Pasos[i].Last());
             }
-            Assert.Equal(7, PuntoEncendido());
+            Assert.Equal(Pasos.Length, PuntoEncendido());
         }
     }
 
@@ -147,18 +140,18 @@ public class IntroduccionTests
         {
             Hasta(j, 3);
             j.Ejecutar("type PanelEmpleado/NombreIF Lu", "type PanelEmpleado/ApellidoIF Gómez", "type PanelEmpleado/ComisionIF 3", "choose PanelEmpleado/PuestoDropdown 1");
-            Assert.False(Clicable("PanelEmpleado/SiguienteBtn"));
+            Assert.False(Clicable(j, "PanelEmpleado/SiguienteBtn"));
             j.Ejecutar("type PanelEmpleado/NombreIF Luz");
-            Assert.True(Clicable("PanelEmpleado/SiguienteBtn"));
+            Assert.True(Clicable(j, "PanelEmpleado/SiguienteBtn"));
             j.Ejecutar("type PanelEmpleado/ComisionIF -1");
-            Assert.False(Clicable("PanelEmpleado/SiguienteBtn"));
+            Assert.False(Clicable(j, "PanelEmpleado/SiguienteBtn"));
             Assert.False(j.En("PanelEmpleado/ContrasenaIF").activeInHierarchy);
 
             j.Ejecutar("type PanelEmpleado/ComisionIF 3", "choose PanelEmpleado/PuestoDropdown 2", "type PanelEmpleado/ContrasenaIF 1234");
-            Muestra(j.Pantalla(), "PanelEmpleado/EmailIF/Placeholder: Text \"Campo obligatorio...\"");
-            Assert.False(Clicable("PanelEmpleado/SiguienteBtn"));
+            Ve("PanelEmpleado/EmailIF/Placeholder: Text \"Campo obligatorio...\"", j.Pantalla());
+            Assert.False(Clicable(j, "PanelEmpleado/SiguienteBtn"));
             j.Ejecutar("type PanelEmpleado/EmailIF luz@sol.com");
-            Assert.True(Clicable("PanelEmpleado/SiguienteBtn"));
+            Assert.True(Clicable(j, "PanelEmpleado/SiguienteBtn"));
 
             j.Ejecutar("click PanelEmpleado/SiguienteBtn");
             Assert.Equal(new[] { "Luz", "Encargad@", "luz@sol.com", Hash("1234") }, Jugador.Filas("SELECT nombre, puesto, email, contrasena FROM Empleados WHERE puesto <> 'Dueñ@'").Single());
@@ -214,8 +207,8 @@ public class IntroduccionTests
             j.Ejecutar("type PanelEmpleado/NombreIF Luis", "quit");
             Reiniciar();
             string pantalla = j.Pantalla();
-            Muestra(pantalla, "PanelEmpleado/NombreIF: InputField \"\"");
-            Muestra(pantalla, "PanelEmpleado/SiguienteBtn: Button (not clickable)");
+            Ve("PanelEmpleado/NombreIF: InputField \"\"", pantalla);
+            Ve("PanelEmpleado/SiguienteBtn: Button (not clickable)", pantalla);
             Assert.False(pantalla.Contains("PanelBienvenida"), pantalla);
             Assert.Equal(3, PuntoEncendido());
         }

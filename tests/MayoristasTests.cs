@@ -21,7 +21,7 @@ public class MayoristasTests
     /// <summary>Two wholesalers, the first with three sold lines in two sales.</summary>
     static Jugador Escena()
     {
-        var j = new Jugador("Mayoristas", () =>
+        return new Jugador("Mayoristas", () =>
         {
             Mayorista("Kiosco Sol", "10.00%");
             Mayorista("Óptica Ávila", "5.00%");
@@ -30,16 +30,11 @@ public class MayoristasTests
             Venta("Kiosco Sol", "3", "15.00", "14.00", "02/03/2026 - 11:00:00 AM");
             Jugador.Sql("UPDATE Mayoristas SET 'ultima venta' = '02/03/2026', 'venta total' = '27.50' WHERE id = 1");
         });
-        j.Ejecutar(""); // the first frame: Start lists the wholesalers
-        return j;
     }
 
     static string[] Textos(Jugador j, string ruta, params int[] hijos) => hijos.Select(i => j.Texto(ruta + "/" + i)).ToArray();
 
-
-
     static string[] Tablas() => Jugador.Filas("SELECT name FROM sqlite_master WHERE name LIKE 'MAYORISTA: %' ORDER BY name").Select(f => f[0]).ToArray();
-
 
     static void Opcion(Jugador j, int fila, string boton) => j.Ejecutar("click " + Lista + fila + "/BotonOpciones", "click Canvas/PanelOpcionesMayorista/" + boton);
 

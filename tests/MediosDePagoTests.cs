@@ -21,8 +21,6 @@ public class MediosDePagoTests
 
     static string[][] Tabla() => Jugador.Filas("SELECT medio, descripcion, estado, [fecha de creacion], cuotas FROM MediosDePago ORDER BY id").ToArray();
 
-
-
     static void AbrirOpciones(Jugador j, int fila, string boton) => j.Ejecutar($"click {Lista}{fila}/OpcionesBtn", $"click Canvas/PanelOpcionesMdpago/{boton}Btn");
 
     [Fact]

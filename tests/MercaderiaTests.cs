@@ -22,7 +22,6 @@ public class MercaderiaTests
 
     static string[] Fila(Jugador j, int fila) => Enumerable.Range(0, 9).Select(i => j.Texto(Lista + fila + "/" + i)).ToArray();
 
-
     static string Boton(string panel, string boton) => $"Canvas/{panel}/{boton}Btn: Button ";
 
     [Fact]
