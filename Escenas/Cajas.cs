@@ -2,7 +2,6 @@
 // "CAJA_CERRADA: …" table), the shown register sale by sale with its statistics, the navigation
 // panel with the register's closing and its log. The scripts sit on the object "Scripts"; the ones
 // that keep or close a connection of their own each have their own ConexionDB.
-using UnityEngine;
 using UnityEngine.UI;
 using static Escenas.Construir;
 

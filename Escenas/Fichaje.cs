@@ -108,10 +108,10 @@ namespace Escenas
             Texto("Titulo", panelMultiples, "Múltiples medios de pago");
             multiples.descripcionPanelTxt = Texto("Descripcion", panelMultiples);
             string[] orden = { "Primer", "Segundo", "Tercer" }, cuotaNombres = { "PrimerCuotaIF", "SegundaCuotaIF", "TercerCuotaIF" };
-            var desplegables = new Dropdown[3];
-            var montos = new InputField[3];
-            var cuotasMultiples = new InputField[3];
-            for (int i = 0; i < 3; i++)
+            var desplegables = new Dropdown[orden.Length];
+            var montos = new InputField[orden.Length];
+            var cuotasMultiples = new InputField[orden.Length];
+            for (int i = 0; i < orden.Length; i++)
             {
                 desplegables[i] = Desplegable(orden[i] + "MdpagoDropdown", panelMultiples);
                 montos[i] = Campo(orden[i] + "MontoIF", panelMultiples);

@@ -1,10 +1,7 @@
 // The scene "Registros": the activity log, every entry as when / what / where, with the place
 // filters, the date order and the reset; the options panel with the deletion of every entry and
 // the way back to Inicio. The scripts sit on the object "Scripts".
-using UnityEngine;
-using UnityEngine.UI;
 using static Escenas.Construir;
-using static Escenas.Cajas;
 
 namespace Escenas
 {

@@ -4,7 +4,6 @@
 // (emailEmpleado, nombreEmpleado), the shop (nombreTienda / nombreContacto), the date it was
 // asked for (fechaActual), then the HTML message (mensaje). It answers
 // "Correo enviado correctamente."; a form without recipient or message gets 400.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;

@@ -175,7 +175,7 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; internal set; } = new EventSystem();
 
-        /// <summary>The object that has the focus (Select), for the player's `show`.</summary>
+        /// <summary>The object that has the focus (Select).</summary>
         public GameObject selected;
     }
 
