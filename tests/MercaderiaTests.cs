@@ -170,9 +170,9 @@ public class MercaderiaTests
                 {
                     var antes = j.Campo(Campo(panel, c));
                     j.Ejecutar($"type {Campo(panel, c)} ");
-                    Assert.False(j.En(panel + "/" + boton).GetComponent<UnityEngine.UI.Button>().interactable);
+                    Assert.False(Clicable(j, panel + "/" + boton));
                     j.Ejecutar($"type {Campo(panel, c)} {antes}");
-                    Assert.True(j.En(panel + "/" + boton).GetComponent<UnityEngine.UI.Button>().interactable);
+                    Assert.True(Clicable(j, panel + "/" + boton));
                 }
             }
         }
